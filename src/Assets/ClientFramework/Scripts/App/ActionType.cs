@@ -1,0 +1,11 @@
+using Framework.GameCore;
+using UnityEngine;
+
+namespace ClientFramework.App
+{
+    public enum ActionType
+    {
+        Update,
+        LateUpdate
+    }
+}

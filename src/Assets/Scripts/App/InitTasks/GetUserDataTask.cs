@@ -1,0 +1,32 @@
+using Framework.Common.Tasks;
+using Framework.Photon.Data.Users;
+
+namespace App.InitTasks
+{
+	public class GetUserDataTask : TaskBase
+	{
+		public override void Start()
+		{
+			base.Start();
+
+			var dbMediator = HopApplication.instance.dbMediator;
+			dbMediator.GetUserData(OnGetUserData);
+		}
+
+		private void OnGetUserData(bool success, AppUserData userData)
+		{
+			if (isDisposed)
+				return;
+
+			if (!success)
+			{
+				Fail();
+				return;
+			}
+
+			HopApplication.instance.appUser.InitUserData(userData);
+
+			Complete();
+		}
+	}
+}

@@ -1,0 +1,120 @@
+using ProtoBuf;
+using Framework.GameCore.Data;
+using Framework.PhotonCommon;
+using Framework.Photon;
+using System.Collections.Generic;
+
+namespace Games.Heroes.Core.Data.Commands
+{
+	[ProtoContract]
+	public class EndTurnGameCommand : GameCommandBase
+	{
+		public override byte type { get { return 4;} }
+
+		public override ProtoOperationRequest MakeClone()
+		{
+			var target = new EndTurnGameCommand();
+			CopyParametersTo(target);
+			return target;
+		}
+	}
+
+	[ProtoContract]
+	public class PlaceUnitGameCommand : GameCommandBase
+	{
+		public override byte type { get { return 1;} }
+
+		[ProtoMember(1)]
+		public int pocketUnitId;
+
+		[ProtoMember(2)]
+		public HexPositionData position;
+
+		public override ProtoOperationRequest MakeClone()
+		{
+			var target = new PlaceUnitGameCommand();
+			CopyParametersTo(target);
+			return target;
+		}
+
+		protected override void CopyParametersTo(ProtoOperationRequest targetEvent)
+		{
+			base.CopyParametersTo(targetEvent);
+			var target = (PlaceUnitGameCommand) targetEvent;
+			target.pocketUnitId = pocketUnitId;
+			target.position = position.MakeClone();
+		}
+	}
+
+	[ProtoContract]
+	public class SurrenderGameCommand : GameCommandBase
+	{
+		public override byte type { get { return 5; }}
+
+		public override ProtoOperationRequest MakeClone()
+		{
+			var target = new SurrenderGameCommand();
+			CopyParametersTo(target);
+			return target;
+		}
+	}
+
+	[ProtoContract]
+	public class UnitDefendGameCommand : GameCommandBase
+	{
+		public override byte type { get { return 3;} }
+
+		[ProtoMember(1)]
+		public int unitId;
+
+		public override ProtoOperationRequest MakeClone()
+		{
+			var target = new UnitDefendGameCommand();
+			CopyParametersTo(target);
+			return target;
+		}
+
+		protected override void CopyParametersTo(ProtoOperationRequest targetEvent)
+		{
+			base.CopyParametersTo(targetEvent);
+			var target = (UnitDefendGameCommand) targetEvent;
+			target.unitId = unitId;
+		}
+	}
+
+	[ProtoContract]
+	public class UnitTurnGameCommand : GameCommandBase
+	{
+		public override byte type { get { return 2;} }
+
+		[ProtoMember(1)]
+		public int unitId;
+
+		[ProtoMember(2)]
+		public List<HexPositionData> path;
+
+		[ProtoMember(3)]
+		public int targetUnitId;
+
+		public override ProtoOperationRequest MakeClone()
+		{
+			var target = new UnitTurnGameCommand();
+			CopyParametersTo(target);
+			return target;
+		}
+
+		protected override void CopyParametersTo(ProtoOperationRequest targetEvent)
+		{
+			base.CopyParametersTo(targetEvent);
+			var targetCmd = (UnitTurnGameCommand)targetEvent;
+			targetCmd.unitId = unitId;
+			targetCmd.targetUnitId = targetUnitId;
+			targetCmd.path = new List<HexPositionData>(path.Count);
+
+			foreach (var hexPositionData in path)
+			{
+				targetCmd.path.Add(hexPositionData.MakeClone());
+			}
+		}
+	}
+}

@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using Framework.Common;
+using Framework.GameCore;
+using Framework.GameCore.Data;
+using Framework.Photon.Data.Battle;
+using Games.Duel.AI;
+using Games.Duel.Core;
+using Games.Duel.Core.Data;
+using Games.Duel.Core.Data.Actions;
+using Games.Duel.Core.Data.Commands;
+using Games.Common.Sim;
+
+namespace Games.Duel.Sim
+{
+	public class GameSimulation : TurnBasedGameSimulationBase
+	{
+		public BattleRules rules;
+		public List<GameActionData> actionDataList;
+
+		private List<AIPlayerController> _aiPlayerControllers = new List<AIPlayerController>();
+
+		public GameSimulation(string battleId) : base(battleId) {}
+
+		protected override TurnBasedGameEventBuilderBase CreateEventBuilder()
+		{
+			return new GameEventBuilder(this);
+		}
+
+		public override void Initialize(BattleDescriptionBase battleDescription)
+		{
+			base.Initialize(battleDescription);
+			rules = (BattleRules) battleDescription.rules.MakeClone();
+
+			if (battleDescription.players.Count != 2)
+			{
+				throw new Exception("players: " + battleDescription.players.Count);
+			}
+
+			var gameResult = new GameResult();
+			battleResult = gameResult;
+
+			var i = 1;
+			foreach (var playerDescription in battleDescription.players.Values)
+			{
+				if (i > 2)
+				{
+					throw new Exception();
+				}
+
+				var player = new Player(i, this);
+				player.userId = playerDescription.userId;
+				player.userName = playerDescription.userName;
+				player.health = 3;
+				player.position = new CellPoint(RandomUtils.SharedRandom.Next(3), RandomUtils.SharedRandom.Next(3));
+				playerManager.items.Add(player.id, player);
+
+				if (playerDescription.type == PlayerType.AI)
+				{
+					var aiController = new AIPlayerController(i, this);
+					_aiPlayerControllers.Add(aiController);
+				}
+
+				i++;
+			}
+		}
+
+		public override GameDataBase GetGameData()
+		{
+			var gameData = new GameData
+			{
+				id = battleId,
+				state = state,
+				roundNum = roundNum,
+				currentPlayerTurn = currentPlayerTurn != null ? currentPlayerTurn.id : 0,
+				turnStartTime = _turnStartTime.Ticks,
+				rules = (BattleRules) rules.MakeClone(),
+			};
+
+			gameData.playerList = new Dictionary<int, PlayerData>();
+			foreach (Player player in playerManager.items.Values)
+			{
+				var playerData = new PlayerData
+				{
+					id = player.id,
+					userId = player.userId,
+					userName = player.userName,
+					health = player.health,
+					position = player.position.MakeClone(),
+				};
+				gameData.playerList.Add(playerData.id, playerData);
+			}
+
+			return gameData;
+		}
+
+		public override void Update()
+		{
+			base.Update();
+
+			foreach (var aiPlayerController in _aiPlayerControllers)
+			{
+				aiPlayerController.Update();
+			}
+
+			var now = DateTime.Now;
+			if (state == GameState.WaitCommands &&
+				rules.turnTimeLimit > 0)
+			{
+				var diff = now - _turnStartTime;
+				if (diff.TotalSeconds >= rules.turnTimeLimit)
+				{
+					var playerWithTurn = (Player) currentPlayerTurn;
+					playerWithTurn.endTurn = true;
+					playerWithTurn.timeoutSkippedTurns++;
+					if (playerWithTurn.timeoutSkippedTurns >= 3)
+					{
+						var winnerPlayerId = currentPlayerTurn.id == 1 ? 2 : 1;
+						var result = (GameResult) battleResult;
+						result.winnerPlayerId = winnerPlayerId;
+						Finish();
+						return ;
+					}
+
+					eventMessenger.Raise(_eventBuilder.CreatePlayerRoundFinishedEvent());
+					NextStep();
+				}
+			}
+		}
+
+		protected override bool CheckForEndBattle()
+		{
+			if (playerManager.items[1].IsDefeated())
+			{
+
+				var result2 = (GameResult) battleResult;
+				result2.winnerPlayerId = 2;
+				Finish();
+				return true;
+			}
+
+			if (playerManager.items[2].IsDefeated())
+			{
+				var result1 = (GameResult) battleResult;
+				result1.winnerPlayerId = 1;
+				Finish();
+				return true;
+			}
+
+			return false;
+		}
+
+		protected override void ProcessGameCommand(GameCommandBase command)
+		{
+			base.ProcessGameCommand(command);
+
+			actionDataList = new List<GameActionData>();
+
+			var player = currentPlayerTurn as Player;
+			if (command.type == 1)
+			{
+				if (!player.isAttacked || player.isMoved)
+				{
+					throw new Exception();
+				}
+
+				var gameCmd = command as MoveGameCommand;
+
+				var sourceCell = MagicNumbers.PointToCellId(player.position);
+				var targetCell = MagicNumbers.PointToCellId(gameCmd.position);
+				if (sourceCell < 0 || targetCell < 0)
+				{
+					throw new Exception();
+				}
+
+				var neighbours = true;
+				if (sourceCell != targetCell)
+				{
+					neighbours = MagicNumbers.cellNeighbours[sourceCell].Contains(targetCell);
+				}
+
+				if (!neighbours)
+				{
+					throw new Exception();
+				}
+
+				player.position = gameCmd.position;
+
+				var actionData = new UnitMove_GameActionData
+				{
+					playerId = player.id,
+					position = player.position.MakeClone(),
+				};
+				actionDataList.Add(actionData);
+
+				player.isMoved = true;
+				player.timeoutSkippedTurns = 0;
+				eventMessenger.Raise(_eventBuilder.CreatePlayerTurnFinishedEvent());
+				NextStep();
+			}
+			else if (command.type == 2)
+			{
+				if (player.isAttacked)
+				{
+					throw new Exception();
+				}
+
+				var gameCmd = command as AttackGameCommand;
+
+				var targetCell = MagicNumbers.PointToCellId(gameCmd.targetCell);
+				if (targetCell < 0)
+				{
+					throw new Exception();
+				}
+
+				var actionData = new UnitAttack_GameActionData
+				{
+					playerId = player.id,
+					targetCell = gameCmd.targetCell.MakeClone(),
+					fromCell = player.position.MakeClone(),
+				};
+
+				var enemy = (Player) playerManager.items[player.id == 1 ? 2 : 1];
+				if (enemy.position == gameCmd.targetCell)
+				{
+					enemy.health--;
+					actionData.damage = true;
+				}
+
+				actionDataList.Add(actionData);
+
+				if (actionData.damage && enemy.health <= 0)
+				{
+					// lose
+					var death = new UnitDie_GameActionData
+					{
+						playerId = enemy.id,
+					};
+					actionDataList.Add(death);	
+				}
+
+				player.isAttacked = true;
+				player.timeoutSkippedTurns = 0;
+				eventMessenger.Raise(_eventBuilder.CreatePlayerTurnFinishedEvent());
+				NextStep();
+			}
+			else if (command.type == 3)
+			{
+				player.endTurn = true;
+				var winnerPlayerId = currentPlayerTurn.id == 1 ? 2 : 1;
+				var result = (GameResult) battleResult;
+				result.winnerPlayerId = winnerPlayerId;
+				Finish();
+			}
+			else
+			{
+				throw new InvalidOperationException("Unknown command " + command.type);
+			}
+		}
+
+		public override void Dispose()
+		{
+			if (isDisposed)
+				return;
+
+			foreach (var aiPlayerController in _aiPlayerControllers)
+			{
+				aiPlayerController.Dispose();
+			}
+			_aiPlayerControllers.Clear();
+
+			base.Dispose();
+		}
+	}
+}

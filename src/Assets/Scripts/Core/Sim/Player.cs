@@ -1,0 +1,66 @@
+using Framework.Common;
+using Framework.GameCore.Data;
+using Games.Common.Sim;
+
+namespace Games.Duel.Sim
+{
+	public class Player : PlayerBase
+	{
+		public CellPoint position;
+		public int health;
+		public int timeoutSkippedTurns;
+		public bool isAttacked;
+		public bool isMoved;
+
+		private GameSimulation _simulation;
+
+		public Player(int id, GameSimulation simulation) : base(id)
+		{
+			_simulation = simulation;
+			_simulation.eventMessenger.AddListener(4, OnRoundFinishedEvent);
+		}
+
+		private void OnRoundFinishedEvent(IEvent gameEvent)
+		{
+			endTurn = false;
+			isAttacked = false;
+			isMoved = false;
+		}
+
+		public override bool CanTurn()
+		{
+			if (endTurn)
+			{
+				return false;
+			}
+
+			if (isMoved && isAttacked)
+			{
+				return false;
+			}
+
+			return true;
+		}
+
+		public override bool IsDefeated()
+		{
+			if (health <= 0)
+			{
+				return true;
+			}
+
+			return false;
+		}
+
+		public override void Dispose()
+		{
+			if (isDisposed)
+				return;
+
+			_simulation.eventMessenger.RemoveListener(4, OnRoundFinishedEvent);
+			_simulation = null;
+
+			base.Dispose();
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Framework.Common
+{
+    public enum DebugType
+    {
+        Default,
+        Net,
+        NetFull
+    }
+}

@@ -1,0 +1,7 @@
+namespace Framework.Common
+{
+    public interface IHaveID<TID>
+    {
+        TID id { get; }
+    }
+}

@@ -1,0 +1,221 @@
+using Framework.GameCore;
+using Framework.GameCore.Data;
+using System.Collections.Generic;
+using UnityEngine;
+using GameVis.Heroes.Units;
+
+using ClientFramework;
+using Framework.GameCore.HexLib;
+
+namespace GameVis.Heroes.Map
+{
+    public class MapView : PumpBehaviour, IHexMap
+    {
+        public int cellXCount { get { return 8; } }
+        public int cellZCount { get { return 7; } }
+        public List<CellView> cellViews { get; private set; }
+        
+        public GameVisualization gameVisualization { get; private set; }
+
+        MapHighlightMode __highlightMode;
+        public MapHighlightMode highlightMode
+        {
+            get
+            {
+                return __highlightMode;
+            }
+            private set
+            {
+                if (__highlightMode == value) return;
+                __highlightMode = value;
+                if (cellViews == null) return;
+            }
+        }
+
+        public void Initialize(GameVisualization gameVisualization)
+        {
+            this.gameVisualization = gameVisualization;
+
+            cellViews = new List<CellView>(56);
+            for (int i = 0; i < cellZCount; i++)
+            {
+                for (int j = 0; j < cellXCount; j++)
+                {
+                    GameObject cellGO = GameObject.Instantiate(Resources.Load<GameObject>("Heroes/Cell"));
+                    cellGO.name = "Cell " + j + " " + i;
+                    cellGO.transform.localScale = Vector3.one * 4f;
+
+                    cellGO.transform.position = VisUtils.GetCellViewPosition(j, i);
+                    cellGO.transform.SetParent(this.transform);
+                    CellView cellView = cellGO.AddComponent<CellView>();
+                    cellView.x = j;
+                    cellView.z = i;
+                    cellViews.Add(cellView);
+                }
+            }
+
+            foreach (var i in cellViews)
+            {
+                i.Initialize(this);
+            }
+        }
+
+        public IHexCell GetCell(CellPoint cellPoint)
+        {
+            if (cellPoint.x < 0 || cellPoint.x >= cellXCount || cellPoint.z < 0 || cellPoint.z >= cellZCount)
+                return null;
+
+            int index = cellPoint.x + (cellPoint.z) * cellXCount;
+            return cellViews[index];
+        }
+
+        public void SetDefaultHighlightMode()
+        {
+            Debug.Log("SetDefaultHighlightMode");
+            highlightMode = MapHighlightMode.Default;
+            foreach (var i in cellViews)
+            {
+                UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(i.GetCellPoint());
+                if (unit == null)
+                {
+                    i.highlightMode = CellHighlightMode.Default;
+                }
+                else if (unit.playerId == gameVisualization.appPlayerController.player.id)
+                {
+                    if (unit.hasTurned)
+                    {
+                        i.highlightMode = CellHighlightMode.InactiveAllyUnit;
+                    }
+                    else
+                    {
+                        i.highlightMode = CellHighlightMode.AllyUnit;
+                    }
+                }
+                else
+                {
+                    i.highlightMode = CellHighlightMode.EnemyUnit;
+                }
+            }
+        }
+
+        public void SetAllyUnitTurnHighlightMode(int unitId, PathMap pathMap, int maxMovesWithAttack, int attackRange)
+        {
+            Debug.Log("SetAllyUnitTurnHighlightMode " + unitId);
+            highlightMode = MapHighlightMode.AllyUnitTurn;
+            foreach (var i in cellViews)
+            {
+                CellPoint pos = i.GetCellPoint();
+                UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(pos);
+
+                PathCell pathCell = (PathCell)pathMap.GetCell(pos);
+
+                if (pathCell.distance > 0)
+                {
+                    if (pathCell.distance > maxMovesWithAttack)
+                    {
+                        i.highlightMode = CellHighlightMode.AvailableToMoveOnly;
+                    }
+                    else
+                    {
+                        i.highlightMode = CellHighlightMode.AvailableToMove;
+                    }
+                }
+                else
+                {
+                    i.highlightMode = CellHighlightMode.Default;
+                }
+
+                if (unit == null)
+                {
+                    continue;
+                }
+
+                if (unit.playerId == gameVisualization.appPlayerController.player.id)
+                {
+                    if (unit.unitId == unitId)
+                    {
+                        i.highlightMode = CellHighlightMode.CurrentAllyUnit;
+                    }
+                    else if (unit.hasTurned)
+                    {
+                        i.highlightMode = CellHighlightMode.InactiveAllyUnit;
+                    }
+                    else
+                    {
+                        i.highlightMode = CellHighlightMode.AllyUnit;
+                    }
+                }
+                else
+                {
+                    PathCell targetCell = HexUtils.FindNearestAvailableCell(pathMap, pos, maxMovesWithAttack, attackRange);
+                    if (targetCell != null)
+                    {
+                        i.highlightMode = CellHighlightMode.AvailableToAttack;
+                    }
+                    else
+                    {
+                        i.highlightMode = CellHighlightMode.EnemyUnit;
+                    }
+                }
+            }
+        }
+
+        public void SetUnitPlacementHighlightMode()
+        {
+            highlightMode = MapHighlightMode.UnitPlacement;
+            foreach (var i in cellViews)
+            {
+                UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(i.GetCellPoint());
+
+                if (unit == null)
+                {
+                    i.highlightMode = CellHighlightMode.Default;
+                }
+                else if (unit.playerId != gameVisualization.appPlayerController.player.id)
+                {
+                    i.highlightMode = CellHighlightMode.EnemyUnit;
+                }
+                else if (unit.hasTurned)
+                {
+                    i.highlightMode = CellHighlightMode.InactiveAllyUnit;
+                }
+                else
+                {
+                    i.highlightMode = CellHighlightMode.AllyUnit;
+                }
+            }
+
+            int xPlacementZone = (gameVisualization.appPlayerController.player.id == 1) ? 0 : 7;
+
+            for (int i = 0; i < 7; i++)
+            {
+                CellPoint pos = new CellPoint(xPlacementZone, i);
+                UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(pos);
+        
+                if (unit == null)
+                {
+                    CellView cell = (CellView)GetCell(pos);
+                    cell.highlightMode = CellHighlightMode.AvailableToMove;
+                }
+            }
+        }
+
+        public override void Dispose()
+        {
+            if (isDisposed) return;
+
+            if (cellViews != null)
+            {
+                foreach (var i in cellViews)
+                {
+                    i.Dispose();
+                }
+                cellViews.Clear();
+            }
+
+            gameVisualization = null;
+
+            base.Dispose();
+        }
+    }
+}

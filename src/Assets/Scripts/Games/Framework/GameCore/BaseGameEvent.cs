@@ -1,0 +1,15 @@
+namespace Framework.GameCore
+{
+    public enum BaseGameEventType
+    {
+        Unknown,
+        BattleStarted,
+        BattleFinished,
+        RoundStarted,
+        RoundFinished,
+        PlayerTurnStarted,
+        PlayerTurnFinished,
+        PlayerRoundFinished,
+        GameDisposing
+    }
+}

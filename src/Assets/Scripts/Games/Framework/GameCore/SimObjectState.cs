@@ -1,0 +1,11 @@
+namespace Framework.GameCore
+{
+    public enum SimObjectState
+    {
+        NotInit,
+        Initialized,
+        Active,
+        Disposing,
+        Disposed
+    }
+}

@@ -1,0 +1,7 @@
+namespace Framework.Photon
+{
+	public enum GameDBEventCode : byte
+	{
+		StaticDataChanged = 51
+	}
+}

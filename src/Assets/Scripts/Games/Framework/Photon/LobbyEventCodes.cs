@@ -1,0 +1,7 @@
+namespace Framework.Photon
+{
+	public enum LobbyEventCode
+	{
+		BattleCreated = 25001,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Framework.Photon
+{
+	public enum RoomMemberRole : byte
+	{
+		NotInRoom,
+		Guest,
+		HostPlayer,
+		Player,
+		Spectator
+	}
+}

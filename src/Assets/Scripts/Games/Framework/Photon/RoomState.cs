@@ -1,0 +1,11 @@
+namespace Framework.Photon
+{
+	public enum RoomState : byte
+	{
+		Closed,
+		Preparing,
+		Starting,
+		Running,
+		Finished
+	}
+}

@@ -1,0 +1,10 @@
+namespace GameVis.Duel
+{
+    public enum CellHighlightMode
+    {
+        NotInit,
+        Default,
+        AvailableToMove,
+        AvailableToAttack
+    }
+}

@@ -1,0 +1,10 @@
+namespace GameVis.Heroes.Map
+{
+    public enum MapHighlightMode
+    {
+        NotInit,
+        Default,
+        AllyUnitTurn,
+        UnitPlacement
+    }
+}

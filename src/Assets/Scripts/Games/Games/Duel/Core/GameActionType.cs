@@ -1,0 +1,10 @@
+namespace Games.Duel.Core
+{
+    public enum GameActionType : byte
+    {
+        Unknown,
+        UnitMove,
+        UnitAttack,
+        UnitDie
+    }
+}

@@ -1,0 +1,10 @@
+namespace Games.Duel.Core
+{
+    public enum GameCommandType : byte
+    {
+        Unknown,
+        Move,
+        Attack,
+        Surrender
+    }
+}

@@ -1,0 +1,12 @@
+using ProtoBuf;
+
+
+namespace Framework.GameCore.Data
+{
+    [ProtoContract]
+    public abstract class PlayerTurnResultBase
+    {
+        public abstract PlayerTurnResultBase MakeClone();
+    }
+
+}

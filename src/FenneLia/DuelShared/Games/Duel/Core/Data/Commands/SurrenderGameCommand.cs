@@ -1,0 +1,22 @@
+using Framework.Common;
+using Framework.GameCore.Data;
+using Framework.Photon;
+using ProtoBuf;
+
+namespace Games.Duel.Core.Data.Commands
+{
+    [ProtoContract]
+    public class SurrenderGameCommand : GameCommandBase
+    {
+        public SurrenderGameCommand() { }
+
+        public override byte type { get { return 3; } }
+
+        public override ProtoOperationRequest MakeClone()
+        {
+            var clone = new SurrenderGameCommand();
+            CopyParametersTo( clone );
+            return clone;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Framework.GameCore.Data;
+
+namespace Games.Heroes.Sim.Events
+{
+    public class UnitMovedEvent : UnitEvent
+    {
+        public UnitMovedEvent(int unitId, HexPositionData position) : base(EventType.UnitMoved, unitId)
+        {
+            this.position = position;
+        }
+
+        public HexPositionData position;
+    }
+}

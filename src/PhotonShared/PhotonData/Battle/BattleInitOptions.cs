@@ -1,0 +1,33 @@
+using ProtoBuf;
+using Framework.GameCore;
+using Framework.GameCore.Data;
+
+namespace Framework.Photon.Data.Battle
+{
+	[ProtoContract]
+	public class BattleInitOptions : RoomInitOptions
+	{
+		public BattleInitOptions()
+		{
+		}
+
+		public override RoomInitOptions MakeClone()
+		{
+			BattleInitOptions options = new BattleInitOptions()
+										{
+											gameType = gameType,
+											battleDescription = (BattleDescriptionBase)battleDescription.MakeClone()
+										};
+
+			return options;
+		}
+
+		// -------------------------------------
+
+		[ProtoMember(1)]
+		public string gameType;
+
+		[ProtoMember(2)]
+		public BattleDescriptionBase battleDescription;
+	}
+}

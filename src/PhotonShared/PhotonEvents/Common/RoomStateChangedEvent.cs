@@ -1,0 +1,43 @@
+using Framework.Photon.Data;
+using Framework.Photon.Data.Battle;
+
+using ProtoBuf;
+
+namespace Framework.Photon.Events.Common
+{
+	[ProtoContract]
+	public class RoomStateChangedEvent : ProtoEvent
+	{
+		public RoomStateChangedEvent()
+		{
+			eventType = 20001;
+		}
+
+		public override ProtoEvent MakeClone()
+		{
+			RoomStateChangedEvent clone = new RoomStateChangedEvent();
+			CopyParametersTo(clone);
+
+			return clone;
+		}
+		
+		protected override void CopyParametersTo(ProtoEvent targetEvent)
+		{
+			base.CopyParametersTo(targetEvent);
+
+			RoomStateChangedEvent o = (RoomStateChangedEvent)targetEvent;
+			o.roomState = roomState;
+		}
+
+		public override string ToString()
+		{
+			return string.Format("[RoomStateChangedEvent eventType={0}, roomId={1}, roomState={2}]",
+								 eventType, roomId, roomState);
+		}
+
+		// -------------------------------------
+		
+		[ProtoMember(1)]
+		public RoomState roomState;
+	}
+}

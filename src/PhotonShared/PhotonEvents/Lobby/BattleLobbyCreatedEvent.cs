@@ -1,0 +1,41 @@
+using ProtoBuf;
+using Framework.Photon;
+
+namespace Framework.Photon.Events.Lobby
+{
+	[ProtoContract]
+	public class BattleLobbyCreatedEvent : ProtoEvent 
+	{
+		public BattleLobbyCreatedEvent()
+		{
+			eventType = 25001;
+		}
+
+		public override ProtoEvent MakeClone()
+		{
+			BattleLobbyCreatedEvent clone = new BattleLobbyCreatedEvent();
+			CopyParametersTo(clone);
+
+			return clone;
+		}
+
+		protected override void CopyParametersTo(ProtoEvent targetEvent)
+		{
+			base.CopyParametersTo(targetEvent);
+
+			BattleLobbyCreatedEvent o = (BattleLobbyCreatedEvent)targetEvent;
+			o.lobbyRoomId = lobbyRoomId;
+		}
+		
+		public override string ToString()
+		{
+			return string.Format("[BattleLobbyCreatedEvent eventType={0}, roomId={1}, lobbyRoomId={2}]",
+			                     eventType, roomId, lobbyRoomId);
+		}
+
+		// -------------------------------------
+
+		[ProtoMember(1)]
+		public string lobbyRoomId;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Framework.Photon
+{
+	public class PhotonConstants 
+	{
+		public const string autoLobbyRoomId = "AutoLobby";
+	}
+}

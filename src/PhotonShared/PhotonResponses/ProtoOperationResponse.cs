@@ -1,0 +1,74 @@
+using ProtoBuf;
+using Framework.Photon.Responses;
+using Framework.Photon.Responses.DB;
+
+namespace Framework.Photon
+{
+	[ProtoContract]
+	public class ProtoOperationResponse 
+	{
+		public ProtoOperationResponse()
+		{
+		}
+
+		// IOpResponse impl.
+
+		[ProtoMember(1)]
+		public byte opCode {
+			get;
+			set;
+		}
+
+		[ProtoMember(2)]
+		public string roomId {
+			get;
+			set;
+		}
+
+		[ProtoMember(3)]
+		public int requestId {
+			get;
+			set;
+		}
+
+		[ProtoMember(4)]
+		public short returnCode {
+			get;
+			set;
+		}
+
+		[ProtoMember(5)]
+		public string debugMessage {
+			get;
+			set;
+		}
+
+		// Implementation.
+
+		public virtual ProtoOperationResponse MakeClone()
+		{
+			ProtoOperationResponse clone = new ProtoOperationResponse();
+			CopyParametersTo(clone);
+			
+			return clone;
+		}
+
+		protected virtual void CopyParametersTo(ProtoOperationResponse target)
+		{
+			ProtoOperationResponse o = target as ProtoOperationResponse;
+
+			o.opCode = opCode;
+			o.roomId = roomId;
+
+			o.requestId = requestId;
+			o.returnCode = returnCode;
+			o.debugMessage = debugMessage;
+		}
+
+		public override string ToString()
+		{
+			return string.Format("[ProtoOperationResponse opCode={0}, roomId={1}, requestId={2}, returnCode={3}, debugMessage={4}]",
+			                     opCode, roomId, requestId, returnCode, debugMessage);
+		}
+		}
+	}

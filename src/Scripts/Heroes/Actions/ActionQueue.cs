@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using Framework.Common.Tasks;
+using Games.Heroes.Core.Data.Actions;
+using UnityEngine;
+
+namespace GameVis.Heroes.Actions
+{
+	public class ActionQueue : TaskQueue
+	{
+		public GameVisualization gameVisualization  { get; private set; }
+
+		public ActionQueue(GameVisualization gameVisualization) : base(TaskQueueMode.FailOnAnyTask, false)
+		{
+			this.gameVisualization = gameVisualization;
+		}
+		
+		public void HandleActions(List<GameActionData> actionDataList)
+		{
+			if (state != TaskState.Ready)
+				throw new InvalidOperationException();
+			
+			if (actionDataList == null || actionDataList.Count == 0)
+				throw new InvalidOperationException("actionDataList=" + actionDataList);
+
+			foreach (GameActionData actionData in actionDataList)
+			{
+				AddTask(VisAction.Create(actionData, gameVisualization));
+			}
+
+			Start();
+		}
+
+		public void Update()
+		{
+			if (state != TaskState.Running)
+				return;
+			if (currentTask == null)
+				throw new InvalidOperationException();
+			var visAction = currentTask as VisAction;
+			if (visAction == null)
+				throw new InvalidOperationException();
+			visAction.Update();
+		}
+
+		public override void Dispose()
+		{
+			if (isDisposed)
+				return;
+			gameVisualization = null;
+			base.Dispose();
+		}
+	}
+}
