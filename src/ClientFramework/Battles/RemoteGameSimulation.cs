@@ -1,7 +1,6 @@
 using Framework.Common;
 using Framework.GameCore;
 using Framework.GameCore.Data;
-using Framework.GameCore.Events;
 using Framework.Photon;
 using Framework.Photon.Events.Common;
 using ClientFramework.App;

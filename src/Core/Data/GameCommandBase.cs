@@ -11,7 +11,7 @@ namespace Framework.GameCore.Data
 
         protected GameCommandBase()
         {
-            opCode = (byte) OperationCode.GameCommand;
+            opCode = (byte) CommonOpCode.GameCommand;
         }
 
 		public abstract byte type { get; }

@@ -16,7 +16,7 @@ namespace Framework.GameCore.Data
 	{
 		public GameEventBase()
 		{
-			eventType = (byte) DefaultEventType.GameEvent;
+			eventType = (int) CommonEventCode.GameEvent;
 		}
 	}
 }

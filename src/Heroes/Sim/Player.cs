@@ -1,5 +1,7 @@
+using Framework.GameCore;
 using System.Collections.Generic;
 using Games.Common.Sim;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using Games.Heroes.Sim.Events;
 
@@ -20,9 +22,9 @@ namespace Games.Heroes.Sim
             endTurn = false;
             placeQuote = MagicNumbers.placeQuotePerRound;
 
-            _simulation.eventMessenger.AddListener(EventType.UnitAdded, OnUnitAddedEvent);
-            _simulation.eventMessenger.AddListener(EventType.UnitRemoved, OnUnitRemovedEvent);
-            _simulation.eventMessenger.AddListener(EventType.RoundFinished, OnRoundFinishedEvent);
+            _simulation.eventMessenger.AddListener((int) UnitEvents.UnitAdded, OnUnitAddedEvent);
+            _simulation.eventMessenger.AddListener((int) UnitEvents.UnitRemoved, OnUnitRemovedEvent);
+            _simulation.eventMessenger.AddListener((int) BaseGameEventType.RoundFinished, OnRoundFinishedEvent);
         }
 
         private void OnUnitAddedEvent(Framework.Common.IEvent @event)
@@ -121,9 +123,9 @@ namespace Games.Heroes.Sim
                 return;
             }
             
-            _simulation.eventMessenger.RemoveListener(EventType.UnitAdded, OnUnitAddedEvent);
-            _simulation.eventMessenger.RemoveListener(EventType.UnitRemoved, OnUnitRemovedEvent);
-            _simulation.eventMessenger.RemoveListener(EventType.RoundFinished, OnRoundFinishedEvent);
+            _simulation.eventMessenger.RemoveListener((int) UnitEvents.UnitAdded, OnUnitAddedEvent);
+            _simulation.eventMessenger.RemoveListener((int) UnitEvents.UnitRemoved, OnUnitRemovedEvent);
+            _simulation.eventMessenger.RemoveListener((int) BaseGameEventType.RoundFinished, OnRoundFinishedEvent);
 
             _simulation = null;
             

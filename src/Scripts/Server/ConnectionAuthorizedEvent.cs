@@ -11,7 +11,7 @@ namespace ClientFramework.Server
 
         public int eventType
         {
-            get { return EventCommon.ConnectionAuthorized; }
+            get { return (int) ConnectionEventType.ConnectionAuthorized; }
         }
     }
 }

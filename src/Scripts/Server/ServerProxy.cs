@@ -45,14 +45,14 @@ namespace ClientFramework.Server
                 DebugType.Net);
 
             var dictionary = new Dictionary<byte, object>();
-            dictionary[ProtoParameterCode.ProtoOperationRequest] =
+            dictionary[(byte) ServiceCode.ProtoData] =
                 ProtobufUtils.SerializeObject(protoOpRequest);
-            _peer.OpCustom((byte) OperationCode.Common, dictionary, true);
+            _peer.OpCustom((byte) ServiceCode.ProtoOperation, dictionary, true);
         }
 
         public void OnEvent(EventData eventData)
         {
-            if (eventData.Code == EventCode.ProtoEvent)
+            if (eventData.Code == (byte) ServiceCode.ProtoEvent)
             {
                 ProtoEvent protoEvent = ParseProtoEvent(eventData);
                 if (protoEvent != null)
@@ -74,7 +74,7 @@ namespace ClientFramework.Server
 
         public void OnOperationResponse(OperationResponse operationResponse)
         {
-            if (operationResponse.OperationCode == OperationCode.Common)
+            if (operationResponse.OperationCode == (byte) ServiceCode.ProtoOperation)
             {
                 HandleNativeOperationResponse(operationResponse);
             }
@@ -159,7 +159,7 @@ namespace ClientFramework.Server
             try
             {
                 result = ProtobufUtils.DeserializeObject<ProtoOperationResponse>(
-                    (byte[]) nativeResponse.Parameters[ProtoParameterCode.ProtoOperationRequest]);
+                    (byte[]) nativeResponse.Parameters[(byte) ServiceCode.ProtoData]);
             }
             catch (Exception ex)
             {
@@ -177,7 +177,7 @@ namespace ClientFramework.Server
             try
             {
                 result = ProtobufUtils.DeserializeObject<ProtoEvent>(
-                    (byte[]) nativeEvent.Parameters[ProtoParameterCode.ProtoOperationRequest]);
+                    (byte[]) nativeEvent.Parameters[(byte) ServiceCode.ProtoData]);
             }
             catch (Exception ex)
             {

@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Games.Duel.Core;
 using Framework.Common.Tasks;
-using Framework.Common.Gui;
 using ClientFramework;
 using Games.Duel.Core.Data.Commands;
 using Framework.GameCore.Data;

@@ -10,7 +10,8 @@ namespace GameVis.Duel
 		{
 			{CellHighlightMode.Default, new Color(0,0,0,0.5f)},
 			{CellHighlightMode.AvailableToMove, new Color(0,0.25f,0,0.5f)},
-			{CellHighlightMode.AvailableToAttack, new Color(1,0,0,0.5f)}
+			{CellHighlightMode.AvailableToAttack, new Color(1,0,0,0.5f)},
+			{CellHighlightMode.AvailableToBeingAttacked, new Color(1,0.5f,0,0.5f)}
 		};
 
         public static string FormatTime(int totalSeconds)

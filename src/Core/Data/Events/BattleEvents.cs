@@ -15,7 +15,7 @@ namespace Framework.GameCore.Data.Events
 
 		public BattleStartedGameEvent()
 		{
-			eventType = (byte) GameEventType.BattleStarted;
+			eventType = (byte) BaseGameEventType.BattleStarted;
 		}
 
 		public override ProtoEvent MakeClone()
@@ -50,7 +50,7 @@ namespace Framework.GameCore.Data.Events
 
 		public BattleFinishedGameEvent()
 		{
-			eventType = (byte) GameEventType.BattleFinished;
+			eventType = (byte) BaseGameEventType.BattleFinished;
 		}
 
 		public override ProtoEvent MakeClone()

@@ -15,7 +15,7 @@ namespace Framework.GameCore.Data.Events
 
 		public RoundStartedGameEvent()
 		{
-			eventType = (byte) GameEventType.RoundStarted;
+			eventType = (byte) BaseGameEventType.RoundStarted;
 		}
 
 		public override ProtoEvent MakeClone()
@@ -44,7 +44,7 @@ namespace Framework.GameCore.Data.Events
 
 		public RoundFinishedGameEvent()
 		{
-			eventType = (byte) GameEventType.RoundFinished;
+			eventType = (byte) BaseGameEventType.RoundFinished;
 		}
 
 		public override ProtoEvent MakeClone()

@@ -14,7 +14,7 @@ namespace Framework.GameCore.Data.Events
 
 		public PlayerTurnStartedGameEvent()
 		{
-			eventType = (byte) GameEventType.PlayerTurnStarted;
+			eventType = (byte) BaseGameEventType.PlayerTurnStarted;
 		}
 
 		public override ProtoEvent MakeClone()
@@ -43,7 +43,7 @@ namespace Framework.GameCore.Data.Events
 
 		public PlayerTurnFinishedGameEvent()
 		{
-			eventType = (byte) GameEventType.PlayerTurnFinished;
+			eventType = (byte) BaseGameEventType.PlayerTurnFinished;
 		}
 
 		public override ProtoEvent MakeClone()

@@ -17,7 +17,7 @@ namespace Framework.Common.Tasks
 
         public virtual void Start()
         {
-            if (state != TaskState.None)
+            if (state != TaskState.NotStarted)
                 return;
 
             state = TaskState.Running;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Framework.Common;
 using Framework.GameCore.Data;
 using Framework.GameCore.HexLib;
+using Games.Heroes.Core;
 using Games.Heroes.Sim.Events;
 
 namespace Games.Heroes.Sim
@@ -30,9 +31,9 @@ namespace Games.Heroes.Sim
                 cell.Initialize(this);
             }
 
-            _simulation.eventMessenger.AddListener(EventType.UnitAdded, OnUnitAddedEvent);
-            _simulation.eventMessenger.AddListener(EventType.UnitRemoved, OnUnitRemovedEvent);
-            _simulation.eventMessenger.AddListener(EventType.UnitMoved, OnUnitMovedEvent);
+            _simulation.eventMessenger.AddListener((int) UnitEvents.UnitAdded, OnUnitAddedEvent);
+            _simulation.eventMessenger.AddListener((int) UnitEvents.UnitRemoved, OnUnitRemovedEvent);
+            _simulation.eventMessenger.AddListener((int) UnitEvents.UnitMoved, OnUnitMovedEvent);
         }
 
         public int cellXCount { get { return MagicNumbers.cellXCount; } }
@@ -106,9 +107,9 @@ namespace Games.Heroes.Sim
 
         public void Dispose()
         {
-            _simulation.eventMessenger.RemoveListener(EventType.UnitAdded, OnUnitAddedEvent);
-            _simulation.eventMessenger.RemoveListener(EventType.UnitRemoved, OnUnitRemovedEvent);
-            _simulation.eventMessenger.RemoveListener(EventType.UnitMoved, OnUnitMovedEvent);
+            _simulation.eventMessenger.RemoveListener((int) UnitEvents.UnitAdded, OnUnitAddedEvent);
+            _simulation.eventMessenger.RemoveListener((int) UnitEvents.UnitRemoved, OnUnitRemovedEvent);
+            _simulation.eventMessenger.RemoveListener((int) UnitEvents.UnitMoved, OnUnitMovedEvent);
             
             _simulation = null;
         }

@@ -163,11 +163,11 @@ namespace ClientFramework.Server
             if (!isConnected)
             {
                 isAuthenticated = false;
-                eventMessenger.Raise(new SimpleEvent(EventCommon.ConnectionError));
+                eventMessenger.Raise(new SimpleEvent((int) ConnectionEventType.ConnectionError));
                 return;
             }
 
-            eventMessenger.Raise(new SimpleEvent(EventCommon.ConnectionEstablished));
+            eventMessenger.Raise(new SimpleEvent((int) ConnectionEventType.ConnectionEstablished));
 
             if (!isAuthenticated && _autoAuthentication)
             {
@@ -196,7 +196,7 @@ namespace ClientFramework.Server
 
             if (isAuthenticated)
             {
-                eventMessenger.Raise(new SimpleEvent(EventCommon.ConnectionAuthenticated));
+                eventMessenger.Raise(new SimpleEvent((int) ConnectionEventType.ConnectionAuthenticated));
             }
 
             DebugUtils.Log(

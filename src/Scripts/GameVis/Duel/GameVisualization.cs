@@ -289,8 +289,8 @@ namespace GameVis.Duel
             if (actionDataList.Count == 0) throw new NotImplementedException();
 
             actionQueue = new ActionQueue(this);
-            actionQueue.eventMessenger.AddListener(TaskEvent.COMPLETE, OnActionQueueComplete);
-            actionQueue.eventMessenger.AddListener(TaskEvent.FAILED, OnActionQueueFailed);
+            actionQueue.eventMessenger.AddListener((int) TaskEventType.Complete, OnActionQueueComplete);
+            actionQueue.eventMessenger.AddListener((int) TaskEventType.Fail, OnActionQueueFailed);
 
             actionQueue.HandleActions(actionDataList);
 
@@ -304,8 +304,8 @@ namespace GameVis.Duel
             state = VisState.Idle;
             battleScreen.SetCurrentPlayerTurn(0, false);
             
-            actionQueue.eventMessenger.RemoveListener(TaskEvent.COMPLETE, OnActionQueueComplete);
-            actionQueue.eventMessenger.RemoveListener(TaskEvent.FAILED, OnActionQueueFailed);
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Complete, OnActionQueueComplete);
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Fail, OnActionQueueFailed);
             actionQueue.Dispose();
             actionQueue = null;
 
@@ -329,8 +329,8 @@ namespace GameVis.Duel
 
             if (actionQueue != null)
             {
-                actionQueue.eventMessenger.RemoveListener(TaskEvent.COMPLETE, OnActionQueueComplete);
-                actionQueue.eventMessenger.RemoveListener(TaskEvent.FAILED, OnActionQueueFailed);
+                actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Complete, OnActionQueueComplete);
+                actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Fail, OnActionQueueFailed);
                 actionQueue.Dispose();
                 actionQueue = null;
             }

@@ -17,7 +17,7 @@ namespace GameVis.Heroes.Actions
 		
 		public void HandleActions(List<GameActionData> actionDataList)
 		{
-			if (state != TaskState.Ready)
+			if (state != TaskState.NotStarted)
 				throw new InvalidOperationException();
 			
 			if (actionDataList == null || actionDataList.Count == 0)

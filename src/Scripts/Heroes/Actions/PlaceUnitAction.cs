@@ -23,7 +23,7 @@ namespace GameVis.Heroes.Actions
 
 		public override void Start()
 		{
-			if (state != TaskState.Ready)
+			if (state != TaskState.NotStarted)
 				throw new InvalidOperationException();
 
 			PlayerView playerView = gameVisualization.playerViewManager.GetPlayer(unitData.playerId);

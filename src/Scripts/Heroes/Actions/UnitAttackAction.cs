@@ -1,7 +1,5 @@
 using System;
 using Framework.Common.Tasks;
-using GameVis.Heroes.Effects;
-using GameVis.Effects;
 using GameVis.Heroes.UI;
 using GameVis.Heroes.Units;
 using Games.Duel.Core.Data;
@@ -22,7 +20,7 @@ namespace GameVis.Heroes.Actions
 
 		public override void Start()
 		{
-			if (state != TaskState.Ready)
+			if (state != TaskState.NotStarted)
 				throw new InvalidOperationException();
 			_time = 0f;
 			

@@ -11,7 +11,7 @@ namespace GameVis.Heroes.Actions
 
 		public override void Start()
 		{
-			if (state != TaskState.Ready)
+			if (state != TaskState.NotStarted)
 				throw new InvalidOperationException();
 			var unitView = gameVisualization.unitViewManager.GetUnitView(actionData.unitId);
 			unitView.hasTurned = true;

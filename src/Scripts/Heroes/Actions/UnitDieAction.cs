@@ -16,7 +16,7 @@ namespace GameVis.Heroes.Actions
 
 		public override void Start()
 		{
-			if (state != TaskState.Ready)
+			if (state != TaskState.NotStarted)
 				throw new InvalidOperationException();
 			UnitDie_GameActionData attackActionData = (UnitDie_GameActionData) actionData;
 			Debug.LogWarning("UnitDieAction.Start " + attackActionData.unitId);

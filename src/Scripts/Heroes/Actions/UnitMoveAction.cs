@@ -22,7 +22,7 @@ namespace GameVis.Heroes.Actions
 		
 		public override void Start()
 		{
-			if (state != TaskState.Ready)
+			if (state != TaskState.NotStarted)
 				throw new InvalidOperationException();
 			
 			_moveActionData = actionData as UnitMove_GameActionData;

@@ -48,6 +48,7 @@ namespace GameVis.Heroes.Controls
 				return; // Not initialized
 			IsActive = true;
 			gameVisualization.battleScreen.endTurnButton.onClick.AddListener(OnEndTurnButtonClick);
+			gameVisualization.battleScreen.unitDefendButton.onClick.AddListener(OnUnitDefendButtonClick);
 			gameVisualization.battleScreen.playerControlsPanel.SetActive(true);
 
 			gameVisualization.battleScreen.surrenderButton.onClick.AddListener(OnSurrenderButtonClick);
@@ -80,6 +81,7 @@ namespace GameVis.Heroes.Controls
 			
 			SelectUnit(null);
 			gameVisualization.battleScreen.endTurnButton.onClick.RemoveListener(OnEndTurnButtonClick);
+			gameVisualization.battleScreen.unitDefendButton.onClick.RemoveListener(OnUnitDefendButtonClick);
 			gameVisualization.battleScreen.playerControlsPanel.SetActive(false);
 			gameVisualization.battleScreen.surrenderButton.onClick.RemoveListener(OnSurrenderButtonClick);
 			gameVisualization.battleScreen.surrenderButton.gameObject.SetActive(false);
@@ -181,6 +183,12 @@ namespace GameVis.Heroes.Controls
 		private void OnEndTurnButtonClick()
 		{
 			EndTurn();
+		}
+		
+		private void OnUnitDefendButtonClick()
+		{
+			UnitDefendGameCommand playerTurnCommand = new UnitDefendGameCommand() {playerId = player.id, unitId = selectedUnit.unitId};
+			gameVisualization.SendPlayerTurn(playerTurnCommand);
 		}
 		
 		private void OnSurrenderButtonClick()

@@ -16,7 +16,7 @@ namespace Framework.Photon.Requests
 		public AuthOpRequest()
 			: base()
 		{
-			opCode = OperationCode.Auth;
+			opCode = (byte) CommonOpCode.Auth;
 		}
 
 		public override ProtoOperationRequest MakeClone()

@@ -16,7 +16,7 @@ namespace Framework.Photon.Requests
 		public CreatePveBattleOpRequest()
 			: base()
 		{
-			opCode = OperationCode.CreateUserLobby;
+			opCode = (byte) LobbyOpCode.CreatePveBattle;
 		}
 
 		public override ProtoOperationRequest MakeClone()

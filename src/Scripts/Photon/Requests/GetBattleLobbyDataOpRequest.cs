@@ -8,7 +8,7 @@ namespace Framework.Photon.Requests
 	{
 		public GetBattleLobbyDataOpRequest() : base()
 		{
-			opCode = OperationCode.CreateUserLobby;
+			opCode = (byte) LobbyOpCode.GetBattleLobbyData;
 		}
 
 		public override ProtoOperationRequest MakeClone()

@@ -9,7 +9,7 @@ namespace Framework.Photon.Requests
 		public GetCurrentBattlesOpRequest()
 			: base()
 		{
-			opCode = OperationCode.GetCurrentBattles;
+			opCode = (byte) LobbyOpCode.GetCurrentBattles;
 		}
 
 		public override ProtoOperationRequest MakeClone()

@@ -16,7 +16,7 @@ namespace Framework.Photon.Requests
 		public JoinAutoLobbyRoomOpRequest()
 			: base()
 		{
-			opCode = OperationCode.JoinRoom;
+			opCode = (byte) CommonOpCode.JoinRoom;
 		}
 
 		public override ProtoOperationRequest MakeClone()

@@ -9,7 +9,7 @@ namespace Framework.Photon.Requests
 		public JoinRoomOpRequest()
 			: base()
 		{
-			opCode = OperationCode.JoinRoom;
+			opCode = (byte) CommonOpCode.JoinRoom;
 		}
 
 		public override ProtoOperationRequest MakeClone()

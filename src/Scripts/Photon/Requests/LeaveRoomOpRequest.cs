@@ -9,12 +9,12 @@ namespace Framework.Photon.Requests
 		public LeaveRoomOpRequest()
 			: base()
 		{
-			opCode = OperationCode.LeaveRoom;
+			opCode = (byte) CommonOpCode.LeaveRoom;
 		}
 
 		public LeaveRoomOpRequest(string roomId)
 		{
-			opCode = OperationCode.LeaveRoom;
+			opCode = (byte) CommonOpCode.LeaveRoom;
 			this.roomId = roomId;
 		}
 

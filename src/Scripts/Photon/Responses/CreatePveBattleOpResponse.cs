@@ -12,7 +12,7 @@ namespace Framework.Photon.Responses
 
 		public CreatePveBattleOpResponse() : base()
 		{
-			opCode = OperationCode.CreateUserLobby;
+			opCode = (byte) LobbyOpCode.CreatePveBattle;
 		}
 
 		public override ProtoOperationResponse MakeClone()

@@ -12,7 +12,7 @@ namespace Framework.Photon.Responses
 
 		public GetBattleLobbyDataOpResponse () : base()
 		{
-			opCode = OperationCode.CreateUserLobby;
+			opCode = (byte) LobbyOpCode.GetBattleLobbyData;
 		}
 
 		public override ProtoOperationResponse MakeClone()

@@ -17,7 +17,7 @@ namespace Framework.Photon.Responses
 
 		public GetCurrentBattlesOpResponse() : base()
 		{
-			opCode = OperationCode.GetCurrentBattles;
+			opCode = (byte) LobbyOpCode.GetCurrentBattles;
 		}
 
 		public override ProtoOperationResponse MakeClone()

@@ -13,7 +13,7 @@ namespace Framework.Photon.Responses
 		public JoinLobbyRoomOpResponse()
 			: base()
 		{
-			opCode = OperationCode.JoinRoom;
+			opCode = (byte) CommonOpCode.JoinRoom;
 		}
 
 		public override ProtoOperationResponse MakeClone()

@@ -12,7 +12,7 @@ namespace Framework.Photon.Responses
 
 		public JoinRoomOpResponse()
 		{
-			opCode = OperationCode.JoinRoom;
+			opCode = (byte) CommonOpCode.JoinRoom;
 		}
 
 		public override ProtoOperationResponse MakeClone()

@@ -13,7 +13,7 @@ namespace Framework.Photon.Responses
 		public LeaveRoomOpResponse()
 			: base()
 		{
-			opCode = OperationCode.LeaveRoom;
+			opCode = (byte) CommonOpCode.LeaveRoom;
 		}
 
 		public override ProtoOperationResponse MakeClone()

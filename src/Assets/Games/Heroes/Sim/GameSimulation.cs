@@ -8,6 +8,7 @@ using Framework.Photon.Data;
 using Framework.Photon.Data.Battle;
 using Games.Common.Sim;
 using Games.Heroes.AI;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using Games.Heroes.Core.Data.Actions;
 using Games.Heroes.Core.Data.Commands;
@@ -220,7 +221,7 @@ namespace Games.Heroes.Sim
             actionDataList = new List<GameActionData>();
             Player player = currentPlayerTurn as Player;
             
-            if (command.type == GameCommandType.Place_Unit)
+            if (command.type == (byte) GameCommandType.PlaceUnit)
             {
                 PlaceUnitGameCommand placeUnit = command as PlaceUnitGameCommand;
                 DebugUtils.Log("ProcessGameCommand PlaceUnit "+placeUnit.pocketUnitId, DebugType.Default);
@@ -256,7 +257,7 @@ namespace Games.Heroes.Sim
                 NextStep();
             }
 
-            else if (command.type == GameCommandType.Unit_Turn)
+            else if (command.type == (byte) GameCommandType.UnitTurn)
             {
                 UnitTurnGameCommand unitTurn = command as UnitTurnGameCommand;
                 Unit unit = unitManager.units[unitTurn.unitId];
@@ -316,7 +317,7 @@ namespace Games.Heroes.Sim
                 NextStep();
             }
 
-            else if (command.type == GameCommandType.Unit_Defend)
+            else if (command.type == (byte) GameCommandType.UnitDefend)
             {
                 UnitDefendGameCommand unitDefendCommand = command as UnitDefendGameCommand;
                 Unit unit = unitManager.units[unitDefendCommand.unitId];
@@ -340,7 +341,7 @@ namespace Games.Heroes.Sim
                 NextStep();
             }
             
-            else if (command.type == GameCommandType.EndTurn)
+            else if (command.type == (byte) GameCommandType.EndTurn)
             {
                 player.endTurn = true;
                 
@@ -348,7 +349,7 @@ namespace Games.Heroes.Sim
                 NextStep();
             }
             
-            else if (command.type == GameCommandType.Surrender)
+            else if (command.type == (byte) GameCommandType.Surrender)
             {
                 player.endTurn = true;
                 

@@ -1,28 +1,17 @@
 using System.Collections.Generic;
 using ClientFramework.Battles;
 using ClientFramework.Battles.Launchers;
-using ClientFramework.Data.ScriptableObjects.Core.MapGenerator;
 using ClientFramework.Lobby;
 using ClientFramework.UI;
 using ClientFramework.UI.Screens;
 using ClientFramework.UI.Windows.Default;
-using Framework.Battle.Messages.Space.Tactical;
-using Framework.Battle.ScriptableObjects.Data.Space.Tactical;
 using Framework.Common;
-using Framework.Common.Serialization;
 using Framework.GameCore.Data;
-using Framework.Math;
 using Framework.Photon.Data.Battle;
 using GameVis.Heroes.UI;
 using Games.Heroes.Core;
 using Games.Heroes.Core.Data.Static;
-using Games.Heroes.Core.Server.Battle.States;
-using Games.Heroes.Core.Server.Battle.States.Init;
-using Games.Heroes.Core.Server.Battle.States.Init.Parameters.Space.Tactical;
-using Games.Heroes.Core.Server.Battle.States.Init.Tools;
-using Games.Heroes.Core.Server.Battle.States.Init.Tools.Space.Tactical;
 using HopShared.App.Data;
-using HopShared.App.Messages;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -182,6 +171,18 @@ namespace App.Home
 				MessageWindow.Create("Нет армий", "Создайте армию чтобы сражаться");
 				return;
 			}
+
+			var battleMediator = HopApplication.instance.battleMediator;
+			var coordinator = (GameCoordinators.HeroesGameCoordinator)battleMediator.gameCoordinators[MagicNumbers.gameType];
+			var battleDescription = coordinator.CreatePveBattleDescription();
+
+			var go = new GameObject("pve battle launcher");
+			var launcher = go.AddComponent<PveBattleLauncher>();
+			launcher.Initialize(
+				battleDescription, lobbyMediator, battleMediator,
+				OnBattleStarting, OnBattleComplete
+				);
+			launcher.Launch();
 		}
 
 		private void OnPlayPvpClick()
@@ -195,7 +196,7 @@ namespace App.Home
 			var lobbyMediator = HopApplication.instance.lobbyMediator;
 			if (lobbyMediator == null || !lobbyMediator.isReady)
 			{
-				MessageWindow.Create("Ошибка", "Нед подключения к серверу");
+				MessageWindow.Create("Ошибка", "Нет подключения к серверу");
 				return;
 			}
 
@@ -206,6 +207,16 @@ namespace App.Home
 				MessageWindow.Create("Нет армий", "Создайте армию чтобы сражаться");
 				return;
 			}
+
+			var battleMediator = HopApplication.instance.battleMediator;
+
+			var go = new GameObject("pvp battle launcher");
+			var launcher = go.AddComponent<PvpBattleLauncher>();
+			launcher.Initialize(MagicNumbers.gameType,
+				lobbyMediator, battleMediator,
+				OnBattleStarting, OnBattleComplete
+				);
+			launcher.Launch();
 		}
 
 		private void OnPlayLocalDuelPveClick()
@@ -268,7 +279,7 @@ namespace App.Home
 			var lobbyMediator = HopApplication.instance.lobbyMediator;
 			if (lobbyMediator == null || !lobbyMediator.isReady)
 			{
-				MessageWindow.Create("Ошибка", "Нед подключения к серверу");
+				MessageWindow.Create("Ошибка", "Нет подключения к серверу");
 				return;
 			}
 
@@ -285,7 +296,7 @@ namespace App.Home
 
 		private void OnBattleStarting(Battle battle)
 		{
-			HopApplication.instance.stateMachine.SetState((byte)HopApplicationState.Battle, battle);
+			HopApplication.instance.stateMachine.SetState((byte)HopAppState.Battle, battle);
 		}
 
 		private void OnBattleComplete(Battle battle)
@@ -293,7 +304,7 @@ namespace App.Home
 			if (ClientFramework.App.ClientApplication.instance.isApplicationQuit)
 				return;
             
-			HopApplication.instance.stateMachine.SetState((byte)HopApplicationState.Home);
+			HopApplication.instance.stateMachine.SetState((byte)HopAppState.Home);
 		}
 
 		public override void Dispose()

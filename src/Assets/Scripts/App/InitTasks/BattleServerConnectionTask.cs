@@ -1,14 +1,7 @@
 using ClientFramework.Battles;
 using ClientFramework.Lobby;
-using Framework.Battle.Data;
-using Framework.Battle.Messages;
 using Framework.Common;
-using Framework.Common.Messages;
 using Framework.Common.Tasks;
-using Framework.Common.Timers;
-using Framework.Photon.Messages.Authentication;
-using Framework.Photon.Messages.Rooms;
-using Framework.System.Reflection;
 
 namespace App.InitTasks
 {

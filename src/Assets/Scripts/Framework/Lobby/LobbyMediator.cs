@@ -45,15 +45,15 @@ namespace ClientFramework.Lobby
             serverGo.transform.SetParent(transform);
             _server = serverGo.AddComponent<ServerProxy>();
 
-            _server.eventMessenger.AddListener(EventCommon.ConnectionError, OnConnectionError);
-            _server.eventMessenger.AddListener(EventCommon.ConnectionAuthenticated,
+            _server.eventMessenger.AddListener((int) ConnectionEventType.ConnectionError, OnConnectionError);
+            _server.eventMessenger.AddListener((int) ConnectionEventType.ConnectionAuthenticated,
                 OnConnectionAuthenticated);
-            _server.eventMessenger.AddListener(EventCommon.RoomMemberAdded, OnRoomMemberAdded);
-            _server.eventMessenger.AddListener(EventCommon.RoomMemberRemoved, OnRoomMemberRemoved);
-            _server.eventMessenger.AddListener(EventCommon.RoomMemberDataChanged,
+            _server.eventMessenger.AddListener((int) CommonEventCode.MemberAdded, OnRoomMemberAdded);
+            _server.eventMessenger.AddListener((int) CommonEventCode.MemberRemoved, OnRoomMemberRemoved);
+            _server.eventMessenger.AddListener((int) CommonEventCode.MemberDataChanged,
                 OnRoomMemberDataChanged);
-            _server.eventMessenger.AddListener(EventCommon.RoomStateChanged, OnRoomStateChanged);
-            _server.eventMessenger.AddListener(EventLobby.BattleLobbyCreated,
+            _server.eventMessenger.AddListener((int) CommonEventCode.RoomStateChanged, OnRoomStateChanged);
+            _server.eventMessenger.AddListener((int) LobbyEventCode.BattleCreated,
                 OnBattleLobbyCreated);
 
             return true;
@@ -397,16 +397,16 @@ namespace ClientFramework.Lobby
                 return;
             }
 
-            _server.eventMessenger.RemoveListener(EventCommon.ConnectionError, OnConnectionError);
-            _server.eventMessenger.RemoveListener(EventCommon.ConnectionAuthenticated,
+            _server.eventMessenger.RemoveListener((int) ConnectionEventType.ConnectionError, OnConnectionError);
+            _server.eventMessenger.RemoveListener((int) ConnectionEventType.ConnectionAuthenticated,
                 OnConnectionAuthenticated);
-            _server.eventMessenger.RemoveListener(EventCommon.RoomMemberAdded, OnRoomMemberAdded);
-            _server.eventMessenger.RemoveListener(EventCommon.RoomMemberRemoved,
+            _server.eventMessenger.RemoveListener((int) CommonEventCode.MemberAdded, OnRoomMemberAdded);
+            _server.eventMessenger.RemoveListener((int) CommonEventCode.MemberRemoved,
                 OnRoomMemberRemoved);
-            _server.eventMessenger.RemoveListener(EventCommon.RoomMemberDataChanged,
+            _server.eventMessenger.RemoveListener((int) CommonEventCode.MemberDataChanged,
                 OnRoomMemberDataChanged);
-            _server.eventMessenger.RemoveListener(EventCommon.RoomStateChanged, OnRoomStateChanged);
-            _server.eventMessenger.RemoveListener(EventLobby.BattleLobbyCreated,
+            _server.eventMessenger.RemoveListener((int) CommonEventCode.RoomStateChanged, OnRoomStateChanged);
+            _server.eventMessenger.RemoveListener((int) LobbyEventCode.BattleCreated,
                 OnBattleLobbyCreated);
             _server.Dispose();
             _server = null;

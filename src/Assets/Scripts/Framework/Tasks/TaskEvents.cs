@@ -2,8 +2,8 @@ namespace Framework.Common.Tasks
 {
 	public enum TaskEventType 
 	{
-		TaskStarted = 20001,
-		TaskComplete = 20002,
-		TaskFailed = 20003
+		Start = 20001,
+		Complete = 20002,
+		Fail = 20003
 	}
 }

@@ -363,8 +363,8 @@ namespace GameVis.Heroes
             }
 
             actionQueue = new ActionQueue(this);
-            actionQueue.eventMessenger.AddListener(ActionQueueEvent.Complete, OnActionQueueComplete);
-            actionQueue.eventMessenger.AddListener(ActionQueueEvent.Failed, OnActionQueueFailed);
+            actionQueue.eventMessenger.AddListener((int) TaskEventType.Complete, OnActionQueueComplete);
+            actionQueue.eventMessenger.AddListener((int) TaskEventType.Fail, OnActionQueueFailed);
             
             actionQueue.HandleActions(actionDataList);
             
@@ -379,8 +379,8 @@ namespace GameVis.Heroes
             state = VisState.Idle;
             battleScreen.SetCurrentPlayerTurn(0, false);
 
-            actionQueue.eventMessenger.RemoveListener(ActionQueueEvent.Complete, OnActionQueueComplete);
-            actionQueue.eventMessenger.RemoveListener(ActionQueueEvent.Failed, OnActionQueueFailed);
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Complete, OnActionQueueComplete);
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Fail, OnActionQueueFailed);
             actionQueue.Dispose();
             actionQueue = null;
 
@@ -403,8 +403,8 @@ namespace GameVis.Heroes
 
             if (actionQueue != null)
             {
-                actionQueue.eventMessenger.RemoveListener(ActionQueueEvent.Complete, OnActionQueueComplete);
-                actionQueue.eventMessenger.RemoveListener(ActionQueueEvent.Failed, OnActionQueueFailed);
+                actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Complete, OnActionQueueComplete);
+                actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Fail, OnActionQueueFailed);
 
                 actionQueue.Dispose();
                 actionQueue = null;

@@ -4,7 +4,7 @@ namespace Games.Heroes.Sim.Events
 {
     public class UnitMovedEvent : UnitEvent
     {
-        public UnitMovedEvent(int unitId, HexPositionData position) : base(EventType.UnitMoved, unitId)
+        public UnitMovedEvent(int unitId, HexPositionData position) : base((int) UnitEvents.UnitMoved, unitId)
         {
             this.position = position;
         }

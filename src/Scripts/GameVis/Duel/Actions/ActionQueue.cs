@@ -17,7 +17,7 @@ namespace GameVis.Duel.Actions
 
 		public void HandleActions(List<GameActionData> actionDataList)
 		{
-			if (state != TaskState.Created)
+			if (state != TaskState.NotStarted)
 			{
 				throw new InvalidOperationException();
 			}

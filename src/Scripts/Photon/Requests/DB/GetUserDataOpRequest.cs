@@ -9,7 +9,7 @@ namespace Framework.Photon.Requests.DB
 		public GetUserDataOpRequest()
 			: base()
 		{
-			opCode = OperationCode.GetUserData;
+			opCode = (byte) CommonOpCode.GetUserData;
 		}
 
 		public override ProtoOperationRequest MakeClone()

@@ -19,7 +19,7 @@ namespace Framework.Photon.Requests.DB
 		public LoginOpRequest()
 			: base()
 		{
-			opCode = OperationCode.Login;
+			opCode = (byte) CommonOpCode.Login;
 		}
 
 		public override ProtoOperationRequest MakeClone()

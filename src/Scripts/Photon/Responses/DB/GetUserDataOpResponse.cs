@@ -1,6 +1,5 @@
 using System;
 
-using Framework.EnumTypes;
 using Framework.Photon.Data.Users;
 using ProtoBuf;
 

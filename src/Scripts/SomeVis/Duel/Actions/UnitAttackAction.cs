@@ -1,6 +1,5 @@
 using System;
 
-using Effects;
 using UnityEngine;
 using Games.Duel.Core.Data.Actions;
 
@@ -28,7 +27,7 @@ namespace GameVis.Duel.Actions
 
 		public override void Start()
 		{
-			if (state != Framework.Common.Tasks.TaskState.Created)
+			if (state != Framework.Common.Tasks.TaskState.NotStarted)
 			{
 				throw new InvalidOperationException();
 			}

@@ -15,7 +15,7 @@ namespace GameVis.Duel.Actions
 
 		public override void Start()
 		{
-			if (state != Framework.Common.Tasks.TaskState.Created)
+			if (state != Framework.Common.Tasks.TaskState.NotStarted)
 			{
 				throw new InvalidOperationException();
 			}

@@ -1,7 +1,6 @@
 using System;
 using Games.Duel.Core.Data.Actions;
 using UnityEngine;
-using Effects;
 
 namespace GameVis.Duel.Actions
 {
@@ -23,7 +22,7 @@ namespace GameVis.Duel.Actions
 
 		public override void Start()
 		{
-			if (state != Framework.Common.Tasks.TaskState.Created)
+			if (state != Framework.Common.Tasks.TaskState.NotStarted)
 			{
 				throw new InvalidOperationException();
 			}

@@ -1,5 +1,4 @@
 using System;
-using Effects;
 using Framework.Common.Tasks;
 using Games.Duel.Core.Data.Actions;
 

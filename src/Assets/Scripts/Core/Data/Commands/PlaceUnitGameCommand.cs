@@ -1,6 +1,5 @@
 using ProtoBuf;
 using Framework.GameCore.Data;
-using Framework.PhotonCommon;
 using Framework.Photon;
 using System.Collections.Generic;
 

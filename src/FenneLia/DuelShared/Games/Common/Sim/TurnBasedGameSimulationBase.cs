@@ -86,7 +86,7 @@ namespace Games.Common.Sim
 		{
 			_eventBuilder = CreateEventBuilder();
 
-            if( this.state != GameState.None )
+            if( this.state != GameState.NotInit )
 			{
 				throw new InvalidOperationException();
 			}
@@ -214,7 +214,7 @@ namespace Games.Common.Sim
 
         private List< GameCommandBase > _gameCommands = new List< GameCommandBase >();
         
-		public void AddGameCommand( GameCommandBase command, Action< bool > onCompleteCallback )
+		public void AddGameCommand( GameCommandBase command, Action< bool > onCompleteCallback = null )
 		{
 			if( command.roomId != this.battleId )
 			{

@@ -9,8 +9,6 @@ using Framework.Common;
 using Framework.GameCore.Data;
 using Framework.Photon;
 using Framework.Photon.Data.Battle;
-using GameVis.Games.Launchers;
-using GameVis.Heroes.Launchers;
 using Games.Heroes.Core;
 using Games.Heroes.Core.Data.Static;
 using HopShared.App;
@@ -53,15 +51,15 @@ namespace App
 
 	        homeScreen = ScreenUIElement.Create<Home.HomeScreen>(screenUIPrefabPath: "App/UI/HomeScreen");
 
-            stateMachine.Add((byte)HopApplicationState.Undefined);
+            stateMachine.Add((byte)HopAppState.None);
 
-            stateMachine.Add((byte)HopApplicationState.Home, 
+            stateMachine.Add((byte)HopAppState.Home, 
 	            (p) =>
 	            {
 		            ScreenManager.instance.GotoScreen(homeScreen);
 	            });
 
-            stateMachine.Add((byte)HopApplicationState.Battle, 
+            stateMachine.Add((byte)HopAppState.Battle, 
 	            (p) =>
 	            {
 		            var battle = (Battle)p;
@@ -127,12 +125,12 @@ namespace App
 	            });
             }
 
-	        stateMachine.SetState((byte)HopApplicationState.Home);
+	        stateMachine.SetState((byte)HopAppState.Home);
 	    }
 
 	    private void OnBattleStarting(Battle battle)
 	    {
-		    instance.stateMachine.SetState((byte)HopApplicationState.Battle, battle);
+		    instance.stateMachine.SetState((byte)HopAppState.Battle, battle);
 	    }
 
 	    private void OnBattleComplete(Battle battle)
@@ -140,7 +138,7 @@ namespace App
 		    if (ClientApplication.instance.isApplicationQuit)
 			    return;
             
-		    instance.stateMachine.SetState((byte)HopApplicationState.Home);
+		    instance.stateMachine.SetState((byte)HopAppState.Home);
 	    }
 
 	    public override void Dispose()
@@ -148,7 +146,7 @@ namespace App
             if (isDisposed)
                 return;
             
-            stateMachine.SetState((byte)HopApplicationState.Undefined);
+            stateMachine.SetState((byte)HopAppState.None);
 
             if (homeScreen != null)
             {

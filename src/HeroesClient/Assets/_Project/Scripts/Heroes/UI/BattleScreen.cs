@@ -80,7 +80,7 @@ namespace GameVis.Heroes.UI
             unitDefendButton = child.GetComponent<Button>();
 
             child = prT.FindChild("PlaceQuotePanel");
-            placeQuotePanel = transform.gameObject;
+            placeQuotePanel = child.gameObject;
 
             placeQuoteValueText = child.FindChild("Value").GetComponent<Text>();
             placeQuotePanelBackground = child.GetComponent<Image>();

@@ -35,7 +35,7 @@ namespace GameVis.Heroes.Units
             damagePower = unitData.damagePower;
             hasTurned = true;
 
-            _ui = UIElement.Create<UnitUI>("Heroes/UI/UnitUI", AppUI.instance.GetLayer(UILayer.WorldSpace), true, true);
+            _ui = UIElement.Create<UnitUI>("Heroes/UI/UnitUI", AppUI.instance.GetLayer(UILayer.SceneUI), true, true);
             _ui.target = gameObject;
             _ui.attack.text = damagePower.ToString();
             _ui.health.text = health.ToString();

@@ -5,6 +5,7 @@ namespace GameVis.Duel
         NotInit,
         Default,
         AvailableToMove,
-        AvailableToAttack
+        AvailableToAttack,
+        AvailableToBeingAttacked
     }
 }

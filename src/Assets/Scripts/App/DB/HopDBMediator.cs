@@ -1,0 +1,8 @@
+using ClientFramework.DB;
+
+namespace App.DB
+{
+	public class HopDBMediator : DBMediator
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Framework.Common
+{
+    public static class RandomUtils
+    {
+        public static readonly Random SharedRandom = new Random();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ClientFramework
+{
+    public enum MouseButton
+    {
+        Left = 0
+    }
+}
