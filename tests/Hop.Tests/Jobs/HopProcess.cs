@@ -65,7 +65,7 @@ namespace Hop.Tests.Jobs
 		{
 			var player = Player("Hop");
 			player.Login(user, password);
-			player.WaitFor("Welcome, ", 30);
+			player.Send("until Welcome 30");
 			return player;
 		}
 

@@ -89,7 +89,7 @@ namespace ClientFramework.Battles
 		{
 			Battle battle = _battleCollection.GetItem(oldId);
 			
-			_battleCollection.RemoveItem(oldId, true);
+			_battleCollection.RemoveItem(oldId, false);
 			_battleCollection.AddItem(battle);
 
 			battle.gameObject.name = battle.id;

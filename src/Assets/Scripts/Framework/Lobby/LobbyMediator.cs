@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ClientFramework.App;
 using ClientFramework.Server;
 using Framework.Common;
+using Framework.Photon;
 using Framework.Photon.Data;
 using Framework.Photon.Data.Battle;
 using Framework.Photon.Events;
