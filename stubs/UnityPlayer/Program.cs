@@ -36,10 +36,20 @@ static class Program
 				new GameObject("HopApplicationLauncher").AddComponent<App.HopApplicationLauncher>();
 				break;
 			case "HexTest":
+			{
+				new GameObject("Main Camera").AddComponent<Camera>();
+				new GameObject("Canvas").AddComponent<Canvas>();
+				var map = new GameObject("HexMap");
+				map.SetActive(false);
+				var hexMap = map.AddComponent<HexTest.HexMap>();
+				hexMap.cellPrefab = Resources.Load<GameObject>("Heroes/Cell");
+				hexMap.cellUIPrefab = Resources.Load<GameObject>("Tests/HexTest/CellUI");
+				map.SetActive(true);
+				break;
+			}
 			case "PhotonTest":
-				// TODO: these scenes are made by another issue.
-				Console.WriteLine("scene not available yet");
-				return 1;
+				new GameObject("PhotonTestLauncher").AddComponent<Tests.PhotonTest.PhotonTestLauncher>();
+				break;
 			default:
 				Console.Error.WriteLine("unknown scene: " + args[0] + "   (SCENE: Hop, HexTest, PhotonTest)");
 				return 2;
