@@ -71,13 +71,7 @@ namespace HopServer
 		{
 			if (_heroesStaticData == null)
 			{
-				const string path = "Resources/Heroes/Json/StaticGameData/UnitTypes.json";
-				string file = Path.Combine(AppContext.BaseDirectory, path);
-				if (!File.Exists(file))
-				{
-					// where the build puts Hop's Resources while their Link is not set
-					file = Path.Combine(AppContext.BaseDirectory, "Assets", path);
-				}
+				string file = Path.Combine(AppContext.BaseDirectory, "Resources/Heroes/Json/StaticGameData/UnitTypes.json");
 				_heroesStaticData = (StaticGameData) new Games.Heroes.Core.StaticGameDataJsonParser().Parse(File.ReadAllText(file));
 			}
 			return _heroesStaticData;

@@ -83,6 +83,12 @@ namespace Hop.Tests.Jobs
 			_process.StandardInput.Flush();
 		}
 
+		// Waits for the process to end by itself (after "quit"); true when it did.
+		public bool WaitForExit(double seconds)
+		{
+			return _process.WaitForExit((int) (seconds * 1000));
+		}
+
 		// Everything printed so far, stdout and stderr together.
 		public string output
 		{
