@@ -3,18 +3,6 @@ using System.Collections.Generic;
 
 namespace Framework.Common.Collections
 {
-    public class ItemCollectionEvent<TKey> : IEvent
-    {
-        public ItemCollectionEvent(CollectionEvents eventType, TKey key)
-        {
-            this.eventType = (int) eventType;
-            this.key = key;
-        }
-
-        public int eventType { get; private set; }
-        public TKey key { get; private set; }
-    }
-
     public class ItemCollection<TKey, TItem> : IHaveID<string>, IHaveEvents, IDisposable where TItem : IHaveID<TKey>
     {
         protected Dictionary<TKey, TItem> _items = new Dictionary<TKey, TItem>();
@@ -42,7 +30,7 @@ namespace Framework.Common.Collections
         public void AddItem(TItem item)
         {
             _items.Add(item.id, item);
-            eventMessenger.Raise(new ItemCollectionEvent<TKey>(CollectionEvents.ItemAdded, item.id));
+            eventMessenger.Raise(new SimpleEvent((int) CollectionEvents.ItemAdded));
         }
 
         public void RemoveItem(TKey key, bool dispose)
@@ -52,7 +40,7 @@ namespace Framework.Common.Collections
                 return;
 
             _items.Remove(key);
-            eventMessenger.Raise(new ItemCollectionEvent<TKey>(CollectionEvents.ItemRemoved, key));
+            eventMessenger.Raise(new SimpleEvent((int) CollectionEvents.ItemRemoved));
             if (dispose && item is IDisposable)
                 ((IDisposable) item).Dispose();
         }
