@@ -21,7 +21,7 @@ namespace Hop.Tests.Jobs
 			using (var player = HopProcess.LoggedIn("alice", "alice1"))
 			{
 				player.Send("click Panel/Battles/LocalPve");
-				player.Send("until Лучник");
+				player.Send("until PocketUnitsPanel");
 				Assert.Contains("RoundNum \"Round 1\"", player.Screen());
 
 				// a pocket card dragged onto the edge column places its unit
