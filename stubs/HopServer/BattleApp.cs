@@ -29,8 +29,6 @@ namespace HopServer
 	public class BattleApp : ProtoAppBase
 	{
 		public const int UpdatePeriodMs = 50;
-		// a simulation that fails this many updates in a row is stopped
-		public const int MaxFailedUpdates = 20;
 
 		private static StaticGameData _heroesStaticData;
 
@@ -228,16 +226,11 @@ namespace HopServer
 			try
 			{
 				room.simulation.Update();
-				room.failedUpdates = 0;
 			}
 			catch (Exception ex)
 			{
+				// a command the rules refuse throws here; the simulation offers the turn again
 				Server.Log("battle " + room.id + " update failed: " + ex);
-				if (++room.failedUpdates >= MaxFailedUpdates)
-				{
-					Server.Log("battle " + room.id + " stopped");
-					_lobby.SetState(room, RoomState.Finished);
-				}
 			}
 		}
 	}

@@ -20,8 +20,6 @@ namespace HopServer
 		public readonly Dictionary<string, RoomMemberData> members = new Dictionary<string, RoomMemberData>();
 		// the Battle application's peers in the battle, who get its game events
 		public readonly List<Peer> battlePeers = new List<Peer>();
-		// simulation updates that failed in a row
-		public int failedUpdates;
 
 		public BattleRoom(string id, BattleDescriptionBase description, TurnBasedGameSimulationBase simulation, RoomState state)
 		{
