@@ -24,12 +24,16 @@ namespace Hop.Tests.Jobs
 				player.Send("until PocketUnitsPanel");
 				Assert.Contains("RoundNum \"Round 1\"", player.Screen());
 
+				// Defend with no unit selected does nothing
+				player.Send("click UnitDefendButton");
+
 				// a pocket card dragged onto the edge column places its unit
 				player.Send("drag ItemContainer/UnitCardM(Clone) \"Cell 0 3\"");
 				player.Send("wait 1");
 				string screen = player.Screen();
 				Assert.Equal(2, Regex.Matches(screen, "ItemContainer/UnitCardM\\(Clone\\)/TypeName").Count);
 				Assert.Contains("SceneUI/UnitUI(Clone)/Health/Value \"10\"", screen);
+				Assert.DoesNotContain("Exception", player.output);
 
 				// the second placement ends the user's placements; the AI places on column 7
 				player.Send("drag ItemContainer/UnitCardM(Clone) \"Cell 0 2\"");

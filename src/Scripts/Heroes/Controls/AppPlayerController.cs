@@ -187,6 +187,9 @@ namespace GameVis.Heroes.Controls
 		
 		private void OnUnitDefendButtonClick()
 		{
+			if (selectedUnit == null)
+				return;
+
 			UnitDefendGameCommand playerTurnCommand = new UnitDefendGameCommand() {playerId = player.id, unitId = selectedUnit.unitId};
 			gameVisualization.SendPlayerTurn(playerTurnCommand);
 		}
