@@ -17,12 +17,6 @@ namespace HopServer
 		public override void OnOperation(Peer peer, PhotonFrame frame)
 		{
 			Server.Log(peer + " operation " + frame.code + " " + PhotonFrame.ParametersToString(frame.parameters));
-			if (frame.code != PingCode)
-			{
-				peer.Send(new PhotonFrame(PhotonFrame.KindOpResponse, frame.code, null, ProtoAppBase.ReturnUnknownOperation));
-				return;
-			}
-
 			peer.Send(new PhotonFrame(PhotonFrame.KindOpResponse, PingCode, frame.parameters));
 			foreach (Peer other in peers.ToArray())
 			{

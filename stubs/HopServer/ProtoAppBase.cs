@@ -16,7 +16,6 @@ namespace HopServer
 {
 	public abstract class ProtoAppBase : AppBase
 	{
-		public const short ReturnOk = 0;
 		public const short ReturnFailed = 1;
 		public const short ReturnNotAuthenticated = 2;
 		public const short ReturnUnknownOperation = 3;

@@ -9,8 +9,7 @@ namespace ExitGames.Client.Photon
 {
 	// One frame: int32 length of the rest (little-endian), kind byte, code byte,
 	// int16 return code, parameter count byte, then per parameter: key byte, type byte, value.
-	// Values: byte[] (int32 length + bytes), string (BinaryWriter: 7-bit length + UTF-8),
-	// int, short, bool, byte, long (little-endian).
+	// Values: byte[] (int32 length + bytes), string (BinaryWriter: 7-bit length + UTF-8).
 	public class PhotonFrame
 	{
 		public const byte KindConnect = 1;
@@ -23,14 +22,8 @@ namespace ExitGames.Client.Photon
 
 		public const int MaxLength = 64 * 1024 * 1024;
 
-		private const byte TypeNull = 0;
 		private const byte TypeBytes = 1;
 		private const byte TypeString = 2;
-		private const byte TypeInt = 3;
-		private const byte TypeShort = 4;
-		private const byte TypeBool = 5;
-		private const byte TypeByte = 6;
-		private const byte TypeLong = 7;
 
 		public byte kind;
 		public byte code;
@@ -149,9 +142,6 @@ namespace ExitGames.Client.Photon
 		{
 			switch (value)
 			{
-				case null:
-					writer.Write(TypeNull);
-					break;
 				case byte[] bytes:
 					writer.Write(TypeBytes);
 					writer.Write(bytes.Length);
@@ -160,26 +150,6 @@ namespace ExitGames.Client.Photon
 				case string text:
 					writer.Write(TypeString);
 					writer.Write(text);
-					break;
-				case int number:
-					writer.Write(TypeInt);
-					writer.Write(number);
-					break;
-				case short number:
-					writer.Write(TypeShort);
-					writer.Write(number);
-					break;
-				case bool flag:
-					writer.Write(TypeBool);
-					writer.Write(flag);
-					break;
-				case byte number:
-					writer.Write(TypeByte);
-					writer.Write(number);
-					break;
-				case long number:
-					writer.Write(TypeLong);
-					writer.Write(number);
 					break;
 				default:
 					throw new ArgumentException("unsupported parameter type " + value.GetType());
@@ -191,8 +161,6 @@ namespace ExitGames.Client.Photon
 			byte type = reader.ReadByte();
 			switch (type)
 			{
-				case TypeNull:
-					return null;
 				case TypeBytes:
 					int length = reader.ReadInt32();
 					if (length < 0 || length > MaxLength)
@@ -202,16 +170,6 @@ namespace ExitGames.Client.Photon
 					return reader.ReadBytes(length);
 				case TypeString:
 					return reader.ReadString();
-				case TypeInt:
-					return reader.ReadInt32();
-				case TypeShort:
-					return reader.ReadInt16();
-				case TypeBool:
-					return reader.ReadBoolean();
-				case TypeByte:
-					return reader.ReadByte();
-				case TypeLong:
-					return reader.ReadInt64();
 				default:
 					throw new IOException("unknown parameter type " + type);
 			}

@@ -25,10 +25,7 @@ namespace ExitGames.Client.Photon
 		public PhotonPeer(IPhotonPeerListener listener, ConnectionProtocol protocolType)
 		{
 			_listener = listener;
-			UsedProtocol = protocolType;
 		}
-
-		public ConnectionProtocol UsedProtocol { get; private set; }
 
 		// serverAddress is "host:port"; the result comes through Service(): Connect, or ExceptionOnConnect then Disconnect.
 		public bool Connect(string serverAddress, string applicationName)

@@ -6,17 +6,12 @@ namespace ExitGames.Client.Photon
 {
 	public enum ConnectionProtocol : byte
 	{
-		Udp = 0,
 		Tcp = 1
 	}
 
 	public enum DebugLevel : byte
 	{
-		OFF = 0,
-		ERROR = 1,
-		WARNING = 2,
-		INFO = 3,
-		ALL = 5
+		ERROR = 1
 	}
 
 	public enum StatusCode
@@ -56,11 +51,6 @@ namespace ExitGames.Client.Photon
 			return string.Format("OperationResponse {0}: ReturnCode: {1} ({2}). Parameters: {3}",
 				OperationCode, ReturnCode, DebugMessage, PhotonFrame.ParametersToString(Parameters));
 		}
-
-		public override string ToString()
-		{
-			return string.Format("OperationResponse {0}: ReturnCode: {1}.", OperationCode, ReturnCode);
-		}
 	}
 
 	public class EventData
@@ -71,11 +61,6 @@ namespace ExitGames.Client.Photon
 		public string ToStringFull()
 		{
 			return string.Format("Event {0}: {1}", Code, PhotonFrame.ParametersToString(Parameters));
-		}
-
-		public override string ToString()
-		{
-			return string.Format("Event {0}.", Code);
 		}
 	}
 }

@@ -25,11 +25,10 @@ namespace UnityEngine
 			Input.mousePosition = go == null ? Vector3.zero : go.transform.position;
 		}
 
-		// Left button down: in the next frame GetMouseButtonDown(0), and the pointed UI object's IPointerDownHandlers.
+		// Left button down: the pointed UI object's IPointerDownHandlers in the next frame.
 		public static void PressMouse()
 		{
 			Input.mouseHeld = true;
-			Input.mouseDown = true;
 			pressedObject = pointer;
 			pointerDownPending = true;
 		}
@@ -54,7 +53,6 @@ namespace UnityEngine
 		{
 			double now = clock.Elapsed.TotalSeconds;
 			Time.deltaTime = (float)(now - lastFrameTime);
-			Time.time = (float)now;
 			lastFrameTime = now;
 
 			if (pointerDownPending)
@@ -94,7 +92,6 @@ namespace UnityEngine
 			Scene.DestroyQueued();
 
 			Input.keysUp.Clear();
-			Input.mouseDown = false;
 			Input.mouseUp = false;
 			PlayerPrefs.SaveIfChanged();
 		}

@@ -19,11 +19,6 @@ namespace UnityEngine.Events
 			listeners.RemoveAll(l => l.Equals(call));
 		}
 
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
 		// Listeners added or removed by a listener take effect from the next Invoke.
 		public void Invoke()
 		{

@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 		internal static bool mouseHeld;
-		internal static bool mouseDown;
 		internal static bool mouseUp;
 
 		public static Vector3 mousePosition { get; internal set; }
@@ -56,8 +55,6 @@ namespace UnityEngine
 	{
 		// Real seconds since the last frame.
 		public static float deltaTime { get; internal set; }
-
-		public static float time { get; internal set; }
 	}
 
 	public static class Screen

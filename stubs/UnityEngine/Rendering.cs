@@ -10,11 +10,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView { get; set; }
 
-		public Camera()
-		{
-			fieldOfView = 60;
-		}
-
 		// The first active object with an enabled Camera.
 		public static Camera main
 		{

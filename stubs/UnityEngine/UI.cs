@@ -56,11 +56,6 @@ namespace UnityEngine.UI
 
 	public class CanvasScaler : MonoBehaviour, IRequireRectTransform
 	{
-		public CanvasScaler()
-		{
-			scaleFactor = 1;
-		}
-
 		public float scaleFactor { get; set; }
 	}
 

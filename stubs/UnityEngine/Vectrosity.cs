@@ -1,4 +1,4 @@
-// Stand-in for the Vectrosity asset (Unity store: lines drawn in 3D), headless: lines keep their points and draw nothing, see README.
+// Stand-in for the Vectrosity asset (Unity store: lines drawn in 3D), headless: lines draw nothing, see README.
 using UnityEngine;
 
 namespace Vectrosity
@@ -15,11 +15,8 @@ namespace Vectrosity
 
 	public class VectorLine
 	{
-		Vector3[] points;
-
 		public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType, Joins joins)
 		{
-			this.points = points;
 		}
 
 		public bool continuousTexture { get; set; }
@@ -27,7 +24,6 @@ namespace Vectrosity
 
 		public void MakeSpline(Vector3[] splinePoints)
 		{
-			points = splinePoints;
 		}
 
 		public void Draw3D()
