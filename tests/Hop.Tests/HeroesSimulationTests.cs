@@ -20,6 +20,16 @@ namespace Hop.Tests
             return ((Cell) sim.map.GetCell(new CellPoint(x, z))).unitId;
         }
 
+        private static void Refused(HeroesSim sim, int unitId, int targetUnitId, params (int x, int z)[] path)
+        {
+            sim.AddGameCommand(new UnitTurnGameCommand
+            {
+                roomId = sim.battleId, playerId = 1, unitId = unitId, targetUnitId = targetUnitId,
+                path = path.Select(p => new HexPositionData(p.x, p.z, HexDirection.E)).ToList()
+            });
+            Assert.ThrowsAny<Exception>(() => sim.Update());
+        }
+
         [Fact]
         public void PlacingTakesThePocketUnitOntoTheMapAndTheTurnPassesWhenTheQuoteIsSpent()
         {
@@ -130,6 +140,26 @@ namespace Hop.Tests
         }
 
         [Fact]
+        public void AUnitTurnIsRefusedUnlessItIsTheOwnUnitOnAStepByStepPathInReachAgainstAnEnemyInRange()
+        {
+            var sim = Heroes.InSecondRound();
+
+            Refused(sim, 3, 0, (7, 0), (6, 0));
+            Refused(sim, 1, 2, (0, 0), (0, 1));
+            Refused(sim, 1, 0, (0, 0), (2, 0));
+            Refused(sim, 1, 0, (1, 0), (2, 0));
+            Refused(sim, 2, 0, (0, 2), (0, 1), (0, 0));
+            Refused(sim, 1, 3, (0, 0), (1, 0));
+            Refused(sim, 1, 3, (0, 0), (1, 0), (2, 0), (3, 0), (4, 0), (5, 0), (6, 0), (7, 1));
+
+            Assert.Equal(new CellPoint(7, 0), sim.unitManager.units[3].position.ToCellPoint());
+            Assert.Equal(new CellPoint(0, 0), sim.unitManager.units[1].position.ToCellPoint());
+            Assert.Equal(10, sim.unitManager.units[2].health);
+            Assert.Equal(10, sim.unitManager.units[3].health);
+            Assert.Equal(4, sim.log.All<PlayerTurnFinishedGameEvent>().Count());
+        }
+
+        [Fact]
         public void AUnitDiesAtZeroHealthAndIsNotWaitedForAnyMore()
         {
             var sim = Heroes.InSecondRound("giant");
@@ -149,6 +179,12 @@ namespace Hop.Tests
 
             Assert.Equal(3, sim.roundNum);
             Assert.Equal(1, sim.currentPlayerTurn.id);
+
+            // the dead unit is struck no more, and its cell may be stepped on
+            Refused(sim, 1, 3, (6, 0));
+            sim.Turn(1, 1, 0, (6, 0), (7, 0));
+            Assert.Equal(new CellPoint(7, 0), sim.unitManager.units[1].position.ToCellPoint());
+            Assert.Equal(10, ((GameResult) sim.battleResult).playerStats[1].damageCaused);
         }
 
         [Fact]
@@ -207,6 +243,30 @@ namespace Hop.Tests
             sim.AddGameCommand(new EndTurnGameCommand { roomId = sim.battleId, playerId = 2 });
             Assert.ThrowsAny<Exception>(() => sim.Update());
             Assert.False(sim.Player(1).endTurn);
+        }
+
+        [Fact]
+        public void OnlyMoreThanTenRoundsInARowWithNoMoveStopTheBattle()
+        {
+            var sim = Heroes.InSecondRound();
+
+            for (var i = 0; i < 11; i++)
+            {
+                sim.EndTurn(1);
+                sim.EndTurn(2);
+                sim.Defend(1, 1);
+                sim.EndTurn(1);
+                sim.EndTurn(2);
+            }
+
+            Assert.Equal(24, sim.roundNum);
+            for (var i = 0; i < 10; i++)
+            {
+                sim.EndTurn(1);
+                sim.EndTurn(2);
+            }
+            sim.EndTurn(1);
+            Assert.ThrowsAny<Exception>(() => sim.EndTurn(2));
         }
 
         [Fact]

@@ -110,9 +110,9 @@ namespace Hop.Tests
                 unitTypes = new Dictionary<string, UnitType>
                 {
                     ["knight"] = new UnitType { id = "knight", screenName = "Knight", health = 10, damagePower = 4,
-                        attackRange = 1, actionPoints = 3, moveCost = 1, attackCost = 1 },
+                        attackRange = 1, actionPoints = 7, moveCost = 1, attackCost = 1 },
                     ["giant"] = new UnitType { id = "giant", screenName = "Giant", health = 12, damagePower = 10,
-                        attackRange = 1, actionPoints = 3, moveCost = 1, attackCost = 1 },
+                        attackRange = 1, actionPoints = 7, moveCost = 1, attackCost = 1 },
                 }
             };
         }

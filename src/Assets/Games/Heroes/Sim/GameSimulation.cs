@@ -4,6 +4,7 @@ using System.Linq;
 using Framework.Common;
 using Framework.GameCore;
 using Framework.GameCore.Data;
+using Framework.GameCore.HexLib;
 using Framework.Photon.Data;
 using Framework.Photon.Data.Battle;
 using Games.Common.Sim;
@@ -183,6 +184,10 @@ namespace Games.Heroes.Sim
             {
                 _roundsWithoutMoves++;
             }
+            else
+            {
+                _roundsWithoutMoves = 0;
+            }
 
             if (_roundsWithoutMoves > 10)
             {
@@ -261,7 +266,29 @@ namespace Games.Heroes.Sim
             {
                 UnitTurnGameCommand unitTurn = command as UnitTurnGameCommand;
                 Unit unit = unitManager.units[unitTurn.unitId];
-                if (unit == null || unit.isDead)
+                if (unit == null || unit.isDead || unit.playerId != player.id)
+                {
+                    throw new Exception();
+                }
+
+                // The path starts where the unit stands and steps to neighbouring cells with no living unit,
+                // as many as the action points pay for (the attack cost kept back); the target is a living enemy in range.
+                int actionPoints = unitTurn.targetUnitId != 0 ? unit.unitType.actionPoints - unit.unitType.attackCost : unit.unitType.actionPoints;
+                if (unitTurn.path[0].ToCellPoint() != unit.position.ToCellPoint() || unitTurn.path.Count - 1 > Math.Floor((double) actionPoints / unit.unitType.moveCost))
+                {
+                    throw new Exception();
+                }
+                for (int i = 1; i < unitTurn.path.Count; i++)
+                {
+                    Cell cell = (Cell) map.GetCell(unitTurn.path[i].ToCellPoint());
+                    if (cell == null || HexUtils.Distance(unitTurn.path[i - 1].ToCellPoint(), cell.GetCellPoint()) != 1 || !cell.isFree && !unitManager.units[cell.unitId].isDead)
+                    {
+                        throw new Exception();
+                    }
+                }
+                Unit targetUnit = unitTurn.targetUnitId != 0 ? unitManager.units[unitTurn.targetUnitId] : null;
+                if (targetUnit != null && (targetUnit.isDead || targetUnit.playerId == unit.playerId
+                    || HexUtils.Distance(unitTurn.path[unitTurn.path.Count - 1].ToCellPoint(), targetUnit.position.ToCellPoint()) > unit.unitType.attackRange))
                 {
                     throw new Exception();
                 }
@@ -281,8 +308,6 @@ namespace Games.Heroes.Sim
 
                 if (unitTurn.targetUnitId != 0)
                 {
-                    Unit targetUnit = unitManager.units[unitTurn.targetUnitId];
-
                     float damage = unit.damagePower;
 
                     targetUnit.Damage(damage);
