@@ -117,6 +117,7 @@ namespace Hop.Tests
 
             Assert.Equal(HexDirection.E, HexUtils.GetDirectionToPoint(P(3, 3), P(7, 3)));
             Assert.Equal(HexDirection.W, HexUtils.GetDirectionToPoint(P(3, 3), P(0, 3)));
+            Assert.Contains(HexUtils.GetDirectionToPoint(P(3, 2), P(3, 0)), new[] { HexDirection.NE, HexDirection.NW });
             Assert.ThrowsAny<Exception>(() => HexUtils.GetDirectionToPoint(P(3, 3), P(3, 3)));
         }
     }

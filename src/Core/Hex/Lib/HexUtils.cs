@@ -56,9 +56,19 @@ namespace Framework.GameCore.HexLib
             var toCube = new CubePoint(toPoint);
             var dist = Distance(fromPoint, toPoint);
             
-            var xf = (int)Math.Round(fromCube.cx + (toCube.cx - fromCube.cx)*1f/dist);
-            var yf = (int)Math.Round(fromCube.cy + (toCube.cy - fromCube.cy)*1f/dist);
-            var zf = -(xf + yf);
+            var x = fromCube.cx + (toCube.cx - fromCube.cx)*1f/dist;
+            var y = fromCube.cy + (toCube.cy - fromCube.cy)*1f/dist;
+            var z = fromCube.cz + (toCube.cz - fromCube.cz)*1f/dist;
+            var xf = (int)Math.Round(x);
+            var yf = (int)Math.Round(y);
+            var zf = (int)Math.Round(z);
+            // The coordinate rounded furthest is the one made up from the other two.
+            if (Math.Abs(xf - x) > Math.Abs(yf - y) && Math.Abs(xf - x) > Math.Abs(zf - z))
+                xf = -(yf + zf);
+            else if (Math.Abs(yf - y) > Math.Abs(zf - z))
+                yf = -(xf + zf);
+            else
+                zf = -(xf + yf);
             var roundedPoint = new CubePoint(xf, yf, zf);
 
             var diff = roundedPoint - fromCube;
