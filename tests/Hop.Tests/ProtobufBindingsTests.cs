@@ -7,6 +7,8 @@ using Framework.GameCore.Data.Events;
 using Framework.Photon;
 using Framework.Photon.Responses.DB;
 using Games.Heroes.Core.Data;
+using Games.Heroes.Core.Data.Actions;
+using Games.Heroes.Core.Data.Commands;
 using HopShared.App.Data;
 using Xunit;
 using DuelCommands = Games.Duel.Core.Data.Commands;
@@ -73,6 +75,17 @@ namespace Hop.Tests
             Assert.Equal(1, unit.playerId);
             Assert.Equal(10, unit.health);
             Assert.Equal(new HexPositionData(0, 5, HexDirection.E), unit.position);
+        }
+
+        [Fact]
+        public void HeroesMessagesReadBackWithEmptyListsCloneWholeToo()
+        {
+            var turn = RoundTrip<ProtoOperationRequest>(new UnitTurnGameCommand { roomId = "r", unitId = 3, path = new List<HexPositionData>() });
+            var result = RoundTrip<PlayerTurnResultBase>(new PlayerTurnResult { actionList = new List<GameActionData>() });
+
+            Assert.Equal(3, ((UnitTurnGameCommand) turn.MakeClone()).unitId);
+            Assert.IsType<PlayerTurnResult>(result.MakeClone());
+            Assert.Equal(2, new PocketUnit(7, "knight") { playerId = 2 }.MakeClone().playerId);
         }
 
         [Fact]

@@ -10,6 +10,10 @@ namespace Games.Heroes.Core.Data
         public override Framework.GameCore.Data.PlayerTurnResultBase MakeClone()
         {
             PlayerTurnResult sample = new PlayerTurnResult();
+            if (actionList == null)
+            {
+                return sample;
+            }
 
             sample.actionList = new List<GameActionData>(actionList.Count);
             foreach (GameActionData gameActionData in actionList)

@@ -17,6 +17,7 @@ namespace Games.Heroes.Core.Data
         public PocketUnit MakeClone()
         {
             var sample = new PocketUnit(id, unitTypeId);
+            sample.playerId = playerId;
             return sample;
         }
 

@@ -108,6 +108,10 @@ namespace Games.Heroes.Core.Data.Commands
 			var targetCmd = (UnitTurnGameCommand)targetEvent;
 			targetCmd.unitId = unitId;
 			targetCmd.targetUnitId = targetUnitId;
+			if (path == null)
+			{
+				return;
+			}
 			targetCmd.path = new List<HexPositionData>(path.Count);
 
 			foreach (var hexPositionData in path)
