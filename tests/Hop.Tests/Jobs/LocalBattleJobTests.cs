@@ -45,6 +45,11 @@ namespace Hop.Tests.Jobs
 				Assert.Equal(4, units.Count);
 				Assert.Equal(2, units.Count(column7.Contains));
 
+				// the selected unit clicked again is deselected; selected once more, the player's controls are back
+				player.Send("click \"Cell 0 3\"");
+				player.Send("click \"Cell 0 3\"");
+				Assert.Contains("EndTurnButton", player.Screen());
+
 				// the selected unit (the archer) moves to a cell in reach; the next one defends; end turn
 				player.Send("click \"Cell 1 3\"");
 				player.Send("wait 1");

@@ -208,6 +208,7 @@ namespace GameVis.Heroes.Controls
 			{
 				gameVisualization.battleScreen.unitInfoPanel.gameObject.SetActive(false);
 				gameVisualization.battleScreen.playerControlsPanel.SetActive(false);
+				gameVisualization.selectionIndicatorGO.SetActive(false);
 				gameVisualization.mapView.SetDefaultHighlightMode();
 				selectedUnit = null;
 				pathMap = null;
@@ -217,6 +218,7 @@ namespace GameVis.Heroes.Controls
 			selectedUnit = unit;
 			gameVisualization.battleScreen.unitInfoPanel.UpdateInfo(selectedUnit);
 			gameVisualization.battleScreen.unitInfoPanel.gameObject.SetActive(true);
+			gameVisualization.battleScreen.playerControlsPanel.SetActive(true);
 			gameVisualization.selectionIndicatorGO.SetActive(true);
 			gameVisualization.selectionIndicatorGO.transform.position = selectedUnit.transform.position;
 
