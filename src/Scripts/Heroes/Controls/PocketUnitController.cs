@@ -122,6 +122,7 @@ namespace GameVis.Heroes.Controls
 			if (_draggingUnit == null)
 			{
 				Debug.LogWarning("UpdateDraggingUnitPosition _draggingUnit=null");
+				return;
 			}
 			
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);

@@ -20,7 +20,7 @@ namespace Games.Heroes.Core
                 var unitType = new Games.Heroes.Core.Data.Static.UnitType();
                 unitType.id = node.GetString("_id", string.Empty);
                 unitType.screenName = node.GetString("ScreenName", string.Empty);
-                unitType.damagePower = node.GetInt("DamagePower", 0);
+                unitType.damagePower = node.GetFloat("DamagePower", 0);
                 unitType.health = node.GetFloat("Health", 0);
                 unitType.attackRange = node.GetInt("AttackRange", 0);
                 unitType.actionPoints = node.GetInt("ActionPoints", 0);

@@ -266,7 +266,7 @@ namespace GameVis.Heroes
         {
             battleScreen.SetCurrentPlayerTurn(gameEvent.playerId, true);
 
-            turnStartTime = new DateTime(gameEvent.timestamp - _serverTimeOffset);
+            turnStartTime = new DateTime(gameEvent.timestamp + _serverTimeOffset);
 
             if (gameEvent.playerId == appPlayerController.player.id)
             {
@@ -393,6 +393,9 @@ namespace GameVis.Heroes
             TaskEvent te = (TaskEvent)e;
             Debug.LogError("Task failed: " + te.task);
 
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Complete, OnActionQueueComplete);
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Fail, OnActionQueueFailed);
+            actionQueue.Dispose();
             actionQueue = null;
             state = VisState.Idle;
         }

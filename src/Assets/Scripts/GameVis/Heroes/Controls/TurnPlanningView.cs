@@ -15,6 +15,7 @@ namespace GameVis.Heroes.Controls
         AppPlayerController _appPlayerController;
         VectorLine _line;
         CellView _lastCell;
+        bool _lastMouseButton;
         
         public void Init(AppPlayerController appPlayerController)
         {
@@ -74,9 +75,10 @@ namespace GameVis.Heroes.Controls
             if (isDisposed) return;
             
             var mouseCellView = _appPlayerController.gameVisualization.battleScreen.GetCellUnderMouse();
-            if (_lastCell == mouseCellView) return;
+            if (_lastCell == mouseCellView && _lastMouseButton == Input.GetMouseButton(0)) return;
             
             _lastCell = mouseCellView;
+            _lastMouseButton = Input.GetMouseButton(0);
 
             bool pathIsEnabled =  Input.GetMouseButton(0) && _appPlayerController.selectedUnit != null && mouseCellView != null;
             if (pathIsEnabled)
@@ -104,6 +106,7 @@ namespace GameVis.Heroes.Controls
 
             isDisposed = true;
 
+            HidePath();
             _appPlayerController = null;
         }
 

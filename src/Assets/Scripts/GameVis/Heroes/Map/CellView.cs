@@ -96,6 +96,7 @@ namespace GameVis.Heroes.Map
 
             _map = null;
             allNeighbours = null;
+            Destroy(_rendererMaterial);
             _rendererMaterial = null;
 
             base.Dispose();
