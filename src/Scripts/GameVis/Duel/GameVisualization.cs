@@ -212,7 +212,7 @@ namespace GameVis.Duel
         {
             battleScreen.SetCurrentPlayerTurn(gameEvent.playerId, true);
 
-            turnStartTime = new DateTime(gameEvent.timestamp - _serverTimeOffset);
+            turnStartTime = new DateTime(gameEvent.timestamp + _serverTimeOffset);
 
             if (gameEvent.playerId == appPlayerController.player.id)
             {
