@@ -214,7 +214,7 @@ namespace GameVis.Duel
 
             turnStartTime = new DateTime(gameEvent.timestamp + _serverTimeOffset);
 
-            if (gameEvent.playerId == appPlayerController.player.id)
+            if (appPlayerController.player != null && gameEvent.playerId == appPlayerController.player.id)
             {
                 mapView.SetDefaultHighlightMode();
                 ActivatePlayerControls();
