@@ -318,6 +318,9 @@ namespace GameVis.Duel
             var taskEvent = (TaskEvent) @event;
             Debug.LogError("Task failed: " + taskEvent.task);
 
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Complete, OnActionQueueComplete);
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Fail, OnActionQueueFailed);
+            actionQueue.Dispose();
             actionQueue = null;
 
             state = VisState.Idle;
