@@ -48,6 +48,7 @@ namespace GameVis.Duel
         {
             if (isDisposed) return;
 
+            Destroy(_rendererMaterial);
             _rendererMaterial = null;
 
             base.Dispose();
