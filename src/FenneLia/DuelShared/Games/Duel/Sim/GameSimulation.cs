@@ -114,7 +114,7 @@ namespace Games.Duel.Sim
             {
                 var player = opponents[MagicNumbers.leftPlayerId] as Player;
 
-                if (player.position.Equals(new CellPoint(player.position.x, MagicNumbers.cellZCount - 1)))
+                if (player.position.Equals(new CellPoint(player.position.x, 0)))
                 {
                     var result = new GameResult
                     {
@@ -265,7 +265,7 @@ namespace Games.Duel.Sim
         {
             var result = new GameResult
             {
-                winnerPlayerId = 0
+                winnerPlayerId = MagicNumbers.GetOpponentPlayerId(command.playerId)
             };
             this.battleResult = result;
 
