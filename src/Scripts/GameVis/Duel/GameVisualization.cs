@@ -212,9 +212,9 @@ namespace GameVis.Duel
         {
             battleScreen.SetCurrentPlayerTurn(gameEvent.playerId, true);
 
-            turnStartTime = new DateTime(gameEvent.timestamp - _serverTimeOffset);
+            turnStartTime = new DateTime(gameEvent.timestamp + _serverTimeOffset);
 
-            if (gameEvent.playerId == appPlayerController.player.id)
+            if (appPlayerController.player != null && gameEvent.playerId == appPlayerController.player.id)
             {
                 mapView.SetDefaultHighlightMode();
                 ActivatePlayerControls();
@@ -318,6 +318,9 @@ namespace GameVis.Duel
             var taskEvent = (TaskEvent) @event;
             Debug.LogError("Task failed: " + taskEvent.task);
 
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Complete, OnActionQueueComplete);
+            actionQueue.eventMessenger.RemoveListener((int) TaskEventType.Fail, OnActionQueueFailed);
+            actionQueue.Dispose();
             actionQueue = null;
 
             state = VisState.Idle;
