@@ -23,8 +23,7 @@ namespace Framework.Photon.Data.Users
 
 		public override string ToString()
 		{
-			return string.Format("[CustomUserLoginData userId={0}, password={1}]",
-			                     userId, password);
+			return string.Format("[CustomUserLoginData userId={0}]", userId);
 		}
 
 		// -------------------------------------

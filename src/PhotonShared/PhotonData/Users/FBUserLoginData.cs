@@ -23,8 +23,7 @@ namespace Framework.Photon.Data.Users
 
 		public override string ToString()
 		{
-			return string.Format("[FBUserLoginData userId={0}, accessToken={1}]",
-			                     userId, accessToken);
+			return string.Format("[FBUserLoginData userId={0}]", userId);
 		}
 
 		// -------------------------------------

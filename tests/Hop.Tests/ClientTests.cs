@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using App;
+using ClientFramework.Battles;
+using ClientFramework.Battles.Launchers;
+using ClientFramework.DB;
+using ClientFramework.Lobby;
+using ClientFramework.Server;
+using Framework.GameCore.Data;
+using Framework.Photon;
+using Framework.Photon.Data.Battle;
+using Framework.Photon.Data.Users;
+using Framework.Photon.Requests.DB;
+using HopShared.App.Data;
+using UnityEngine;
+using Xunit;
+
+namespace Hop.Tests
+{
+    /// <summary>The client's login, user data and launchers on plain input, without a server.</summary>
+    [Collection("Engine")]
+    public class ClientTests
+    {
+        [Fact]
+        public void TheLoginRequestAsLoggedShowsTheUserButNotThePassword()
+        {
+            var request = new LoginOpRequest { loginData = new CustomUserLoginData { userId = "alice", password = "secret" } };
+            var fbRequest = new LoginOpRequest { loginData = new FBUserLoginData { userId = "alice", accessToken = "secret" } };
+
+            Assert.Contains("userId=alice", request.ToString());
+            Assert.DoesNotContain("secret", request.ToString());
+            Assert.DoesNotContain("secret", fbRequest.ToString());
+        }
+    }
+}
