@@ -30,5 +30,14 @@ namespace Hop.Tests
             Assert.DoesNotContain("secret", request.ToString());
             Assert.DoesNotContain("secret", fbRequest.ToString());
         }
+
+        [Fact]
+        public void AVersionOfMajorAndMinorOnlyHasBuildAndRevisionZero()
+        {
+            var version = new VersionData("0.1");
+
+            Assert.Equal("0.1.0", version.ToString());
+            Assert.True(version == new VersionData(0, 1, 0));
+        }
     }
 }

@@ -42,8 +42,8 @@ namespace Framework.GameCore.Data
             var version = new Version(versionStr);
             major = version.Major;
             minor = version.Minor;
-            build = version.Build;
-            revision = version.Revision;
+            build = Math.Max(version.Build, 0);
+            revision = Math.Max(version.Revision, 0);
         }
 
         public VersionData MakeClone()
