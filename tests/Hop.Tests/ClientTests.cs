@@ -39,5 +39,23 @@ namespace Hop.Tests
             Assert.Equal("0.1.0", version.ToString());
             Assert.True(version == new VersionData(0, 1, 0));
         }
+
+        [Fact]
+        public void UserDataLoadedAfterLoginIsWhatTheRepositoryHolds()
+        {
+            var user = new HopAppUser();
+
+            user.InitUserData(new HopUserData
+            {
+                heroes = new Dictionary<int, HeroData> { [1] = new HeroData { id = 1, type = "knight" } },
+                armies = new Dictionary<int, ArmyData> { [1] = new ArmyData { id = 1, heroes = new List<int> { 1 } } },
+                currentArmyId = 1
+            });
+
+            Assert.Same(user.heroes, user.repository.GetItem("heroes"));
+            Assert.Same(user.monsters, user.repository.GetItem("monsters"));
+            Assert.Same(user.armies, user.repository.GetItem("armies"));
+            Assert.Equal("knight", user.heroes.GetItem(1).type);
+        }
     }
 }

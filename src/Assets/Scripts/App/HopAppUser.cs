@@ -35,9 +35,17 @@ namespace App
 
 			base.InitUserData(userData);
 
-			monsters = new ItemCollection<int, MonsterData>();
-			heroes = new ItemCollection<int, HeroData>();
-			armies = new ItemCollection<int, ArmyData>();
+			repository.RemoveItem("monsters", true);
+			monsters = new ItemCollection<int, MonsterData>() { id = "monsters" };
+			repository.AddItem(monsters);
+
+			repository.RemoveItem("heroes", true);
+			heroes = new ItemCollection<int, HeroData>() { id = "heroes" };
+			repository.AddItem(heroes);
+
+			repository.RemoveItem("armies", true);
+			armies = new ItemCollection<int, ArmyData>() { id = "armies" };
+			repository.AddItem(armies);
 
 			if (hopUserData.monsters != null)
 			{
