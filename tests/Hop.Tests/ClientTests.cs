@@ -20,6 +20,31 @@ namespace Hop.Tests
     [Collection("Engine")]
     public class ClientTests
     {
+        /// <summary>Answers every request at once with the test's response.</summary>
+        private class AnsweringProxy : BasicServerProxy
+        {
+            public ProtoOperationResponse answer;
+
+            protected override void SendProtoOperationRequest(ProtoOperationRequest request)
+            {
+                answer.requestId = request.requestId;
+                ProcessProtoOperationResponse(answer);
+            }
+        }
+
+        private class AnsweredDBMediator : DBMediator
+        {
+            public AnsweringProxy server
+            {
+                get { return (AnsweringProxy) _server; }
+            }
+
+            protected override BasicServerProxy CreateServerProxy()
+            {
+                return new GameObject("Server").AddComponent<AnsweringProxy>();
+            }
+        }
+
         [Fact]
         public void TheLoginRequestAsLoggedShowsTheUserButNotThePassword()
         {
@@ -38,6 +63,19 @@ namespace Hop.Tests
 
             Assert.Equal("0.1.0", version.ToString());
             Assert.True(version == new VersionData(0, 1, 0));
+        }
+
+        [Fact]
+        public void AFailedGetUserDataAnswersFalse()
+        {
+            var db = new GameObject("DBMediator").AddComponent<AnsweredDBMediator>();
+            db.Connect("localhost:5055", "HopDB");
+            db.server.answer = new ProtoOperationResponse { returnCode = 1, debugMessage = "no such user" };
+            bool? result = null;
+
+            db.GetUserData((success, userData) => result = success);
+
+            Assert.False(result);
         }
 
         [Fact]

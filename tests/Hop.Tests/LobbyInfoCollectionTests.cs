@@ -14,6 +14,7 @@ using Xunit;
 namespace Hop.Tests
 {
 	// The lobby's view of the user's battles: what the rejoin offer (J9) and the launchers (J5–J8) read.
+	[Collection("Engine")]
 	public class LobbyInfoCollectionTests
 	{
 		private const string User = "alice";

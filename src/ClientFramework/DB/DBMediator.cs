@@ -102,6 +102,14 @@ namespace ClientFramework.DB
             ServerOperation serverOperation = new ServerOperation(opRequest, delegate (ServerOperation op)
             {
                 GetUserDataOpResponse opResponse = op.response as GetUserDataOpResponse;
+                if (opResponse == null)
+                {
+                    if (callback != null)
+                    {
+                        callback(false, null);
+                    }
+                    return;
+                }
                 if (callback != null)
                 {
                     callback(op.success, opResponse.userData);
