@@ -95,5 +95,18 @@ namespace Hop.Tests
             Assert.Same(user.armies, user.repository.GetItem("armies"));
             Assert.Equal("knight", user.heroes.GetItem(1).type);
         }
+
+        [Fact]
+        public void APveLauncherDisposedBeforeTheLobbyAnsweredIsDisposedWhole()
+        {
+            var lobbyMediator = new GameObject("LobbyMediator").AddComponent<LobbyMediator>();
+            var battleMediator = new GameObject("BattleMediator").AddComponent<BattleMediator>();
+            var launcher = new GameObject("pve battle launcher").AddComponent<PveBattleLauncher>();
+            launcher.Initialize(new BattleDescriptionBase { gameType = "duel" }, lobbyMediator, battleMediator, null, null);
+
+            launcher.Dispose();
+
+            Assert.True(launcher.isDisposed);
+        }
     }
 }

@@ -103,7 +103,10 @@ namespace ClientFramework.Battles.Launchers
                 _battle = null;
             }
             _lobbyMediator.eventMessenger.RemoveListener(20001, OnRoomStateChanged);
-            _lobbyMediator.LeaveRoom(_lobbyInfo.id, null);
+            if (_lobbyInfo != null)
+            {
+                _lobbyMediator.LeaveRoom(_lobbyInfo.id, null);
+            }
             _lobbyMediator = null;
             _battleMediator = null;
             _lobbyInfo = null;
