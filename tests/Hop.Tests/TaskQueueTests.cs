@@ -75,5 +75,26 @@ namespace Hop.Tests
             Assert.True(first.isDisposed);
             Assert.True(queue.isDisposed);
         }
+
+        [Fact]
+        public void InTheNeverFailModeAFailingTaskIsPassedOver()
+        {
+            var journal = new List<string>();
+            var first = new ManualTask("first", journal);
+            var second = new ManualTask("second", journal);
+            var queue = new TaskQueue(TaskQueue.TaskQueueMode.NeverFail);
+            queue.AddTask(first);
+            queue.AddTask(second);
+            queue.Start();
+
+            first.Fail();
+
+            Assert.Same(second, queue.currentTask);
+            Assert.Equal(TaskState.Running, second.state);
+
+            second.Finish();
+
+            Assert.Equal(TaskState.Complete, queue.state);
+        }
     }
 }

@@ -97,7 +97,10 @@ namespace Framework.Common.Tasks
             if (task == null || !_tasks.Contains(task))
                 throw new InvalidOperationException();
 
-            Fail();
+            if (mode == TaskQueueMode.FailOnAnyTask)
+                Fail();
+            else
+                OnInnerTaskComplete(@event);
         }
 
         public override void Dispose()
