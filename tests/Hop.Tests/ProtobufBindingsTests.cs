@@ -111,5 +111,22 @@ namespace Hop.Tests
             Assert.Equal(1, user.currentArmyId);
             Assert.Equal(3, user.nextMonsterId);
         }
+
+        [Fact]
+        public void UserDataWithEmptyCollectionsComesBackWithoutThemAndStillClones()
+        {
+            var response = new GetUserDataOpResponse
+            {
+                userData = new HopUserData
+                {
+                    id = "carol", resources = new Dictionary<string, int>(), heroes = new Dictionary<int, HeroData>(),
+                    monsters = new Dictionary<int, MonsterData>(), armies = new Dictionary<int, ArmyData>()
+                }
+            };
+
+            var back = (GetUserDataOpResponse) RoundTrip<ProtoOperationResponse>(response).MakeClone();
+
+            Assert.Equal("carol", Assert.IsType<HopUserData>(back.userData).id);
+        }
     }
 }

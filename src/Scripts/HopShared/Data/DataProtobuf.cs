@@ -60,7 +60,7 @@ namespace HopShared.App.Data
             var clone = new HopUserData
             {
                 id = id,
-                resources = new Dictionary<string, int>(resources),
+                resources = resources != null ? new Dictionary<string, int>(resources) : null,
 
                 nextHeroId = nextHeroId,
                 nextMonsterId = nextMonsterId,
@@ -69,21 +69,30 @@ namespace HopShared.App.Data
             };
 
             clone.heroes = new Dictionary<int, HeroData>();
-            foreach (var pair in heroes)
+            if (heroes != null)
             {
-                clone.heroes[pair.Key] = pair.Value.MakeClone();
+                foreach (var pair in heroes)
+                {
+                    clone.heroes[pair.Key] = pair.Value.MakeClone();
+                }
             }
 
             clone.monsters = new Dictionary<int, MonsterData>();
-            foreach (var pair in monsters)
+            if (monsters != null)
             {
-                clone.monsters[pair.Key] = pair.Value.MakeClone();
+                foreach (var pair in monsters)
+                {
+                    clone.monsters[pair.Key] = pair.Value.MakeClone();
+                }
             }
 
             clone.armies = new Dictionary<int, ArmyData>();
-            foreach (var pair in armies)
+            if (armies != null)
             {
-                clone.armies[pair.Key] = pair.Value.MakeClone();
+                foreach (var pair in armies)
+                {
+                    clone.armies[pair.Key] = pair.Value.MakeClone();
+                }
             }
 
             return clone;
