@@ -5,6 +5,7 @@ using Framework.GameCore;
 using Framework.GameCore.Data;
 using Framework.GameCore.Data.Events;
 using Framework.Photon;
+using Framework.Photon.Requests;
 using Framework.Photon.Responses.DB;
 using Games.Heroes.Core.Data;
 using HopShared.App.Data;
@@ -127,6 +128,12 @@ namespace Hop.Tests
             var back = (GetUserDataOpResponse) RoundTrip<ProtoOperationResponse>(response).MakeClone();
 
             Assert.Equal("carol", Assert.IsType<HopUserData>(back.userData).id);
+        }
+
+        [Fact]
+        public void TheLobbyDataAndCreateBattleRequestsHaveTheirOwnCodes()
+        {
+            Assert.NotEqual(new CreatePveBattleOpRequest().opCode, new GetBattleLobbyDataOpRequest().opCode);
         }
     }
 }

@@ -4,6 +4,6 @@ namespace Framework.Photon
 	{
 		GetCurrentBattles = 151,
 		CreatePveBattle = 161,
-		GetBattleLobbyData = 161
+		GetBattleLobbyData = 162
     }
 }
