@@ -55,6 +55,10 @@ namespace ClientFramework.Battles
         private void OnJoinComplete(bool success, string battleId)
         {
             DebugUtils.Log("RemoteGameSimulation.OnJoinComplete " + success + " " + battleId, DebugType.Net);
+            if (!success && !isDisposed)
+            {
+                ClientApplication.instance.ShowMessageWindow("Битва", "Ошибка подключения к битве", _battleMediator.currentBattle.Dispose);
+            }
         }
 
         public void AddGameCommand(GameCommandBase command, Action<bool> onCompleteCallback)

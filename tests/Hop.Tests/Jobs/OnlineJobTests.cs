@@ -189,6 +189,38 @@ namespace Hop.Tests.Jobs
 		}
 
 		[Fact]
+		public void J9_RejoiningABattleThatEndedMeanwhileSaysSoAndGoesHome()
+		{
+			using (HopProcess.Server())
+			using (var bob = HopProcess.LoggedIn("bob", "bob1"))
+			{
+				// bob waited first: the first turn is his
+				bob.Send("click Duel/Battles/Pvp");
+				Until(bob, "Поиск оппонента");
+				using (var first = HopProcess.LoggedIn("alice", "alice1"))
+				{
+					first.Send("click Duel/Battles/Pvp");
+					Until(first, "Сдаться", 15);
+					first.Send("quit");
+					Assert.True(first.WaitForExit(15));
+				}
+
+				using (var again = HopProcess.LoggedIn("alice", "alice1"))
+				{
+					Until(again, "Битва идет");
+					Until(bob, "Сдаться");
+					bob.Send("click SurrenderButton");
+					Until(bob, "Битва завершена");
+
+					again.Send("click OkButton");
+					Until(again, "Ошибка подключения к битве");
+					again.Send("click OkButton");
+					Until(again, "Welcome, ");
+				}
+			}
+		}
+
+		[Fact]
 		public void J10_HomeRefusesABattleWhileASearchWaitsAndWithoutTheServer()
 		{
 			using (var server = HopProcess.Server())
