@@ -47,6 +47,7 @@ namespace ClientFramework.UI.Windows
             {
                 var go = new GameObject("OutsideClick");
                 go.AddComponent<RectTransform>().SetParent(AppUI.instance.GetLayer(UILayer.ModalWindows), false);
+                go.GetComponent<RectTransform>().StretchRectTransform();
                 go.AddComponent<Image>().color = new Color(0, 0, 0, 0.5f);
                 _outsideClickButton = go.AddComponent<Button>();
                 _outsideClickButton.onClick.AddListener(() => currentWindow.OnOutsideClick());
