@@ -64,6 +64,10 @@ namespace ClientFramework.DB
             if (!_server.isConnected)
             {
                 DebugUtils.LogWarning("Login error: peer not connected", DebugType.Default);
+                if (callback != null)
+                {
+                    callback(false, null);
+                }
                 return;
             }
             LoginOpRequest opRequest = new LoginOpRequest()
@@ -96,6 +100,10 @@ namespace ClientFramework.DB
             if (!_server.isConnected)
             {
                 DebugUtils.LogWarning("GetUserData error: peer not connected", DebugType.Default);
+                if (callback != null)
+                {
+                    callback(false, null);
+                }
                 return;
             }
             GetUserDataOpRequest opRequest = new GetUserDataOpRequest();
@@ -147,6 +155,7 @@ namespace ClientFramework.DB
             if (_server != null)
             {
                 _server.eventMessenger.RemoveListener(20202, OnConnectionError);
+                _server.eventMessenger.RemoveListener(20201, OnConnectionEstablished);
                 _server.Dispose();
                 _server = null;
             }

@@ -151,6 +151,7 @@ namespace ClientFramework.Battles.Launchers
                 _battle = null;
             }
             _lobbyMediator.eventMessenger.RemoveListener(25001, OnBattleCreated);
+            _lobbyMediator.eventMessenger.RemoveListener(20001, OnLobbyRoomStateChanged);
             _lobbyMediator.LeaveRoom(_battleId, null);
             _lobbyMediator = null;
             _battleMediator = null;

@@ -16,7 +16,7 @@ namespace Framework.Photon.Data.Battle
 			BattleInitOptions options = new BattleInitOptions()
 										{
 											gameType = gameType,
-											battleDescription = (BattleDescriptionBase)battleDescription.MakeClone()
+											battleDescription = battleDescription != null ? (BattleDescriptionBase)battleDescription.MakeClone() : null
 										};
 
 			return options;
