@@ -5,6 +5,7 @@ using Framework.GameCore;
 using Framework.GameCore.Data;
 using Framework.GameCore.Data.Events;
 using Framework.Photon;
+using Framework.Photon.Requests;
 using Framework.Photon.Responses.DB;
 using Games.Heroes.Core.Data;
 using Games.Heroes.Core.Data.Actions;
@@ -123,6 +124,29 @@ namespace Hop.Tests
             Assert.Equal(new[] { 2 }, user.armies[1].monsters);
             Assert.Equal(1, user.currentArmyId);
             Assert.Equal(3, user.nextMonsterId);
+        }
+
+        [Fact]
+        public void UserDataWithEmptyCollectionsComesBackWithoutThemAndStillClones()
+        {
+            var response = new GetUserDataOpResponse
+            {
+                userData = new HopUserData
+                {
+                    id = "carol", resources = new Dictionary<string, int>(), heroes = new Dictionary<int, HeroData>(),
+                    monsters = new Dictionary<int, MonsterData>(), armies = new Dictionary<int, ArmyData>()
+                }
+            };
+
+            var back = (GetUserDataOpResponse) RoundTrip<ProtoOperationResponse>(response).MakeClone();
+
+            Assert.Equal("carol", Assert.IsType<HopUserData>(back.userData).id);
+        }
+
+        [Fact]
+        public void TheLobbyDataAndCreateBattleRequestsHaveTheirOwnCodes()
+        {
+            Assert.NotEqual(new CreatePveBattleOpRequest().opCode, new GetBattleLobbyDataOpRequest().opCode);
         }
     }
 }
