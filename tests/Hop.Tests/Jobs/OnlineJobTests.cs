@@ -12,6 +12,7 @@ namespace Hop.Tests.Jobs
 		{
 			player.Send("until \"" + text + "\" " + seconds);
 			string screen = player.Screen();
+			Assert.False(screen.Contains("until: timeout"), "until timed out: " + text);
 			Assert.Contains(text, screen);
 			return screen;
 		}
@@ -200,7 +201,7 @@ namespace Hop.Tests.Jobs
 				using (var first = HopProcess.LoggedIn("alice", "alice1"))
 				{
 					first.Send("click Duel/Battles/Pvp");
-					Until(first, "Сдаться", 15);
+					Until(bob, "Сдаться", 15);
 					first.Send("quit");
 					Assert.True(first.WaitForExit(15));
 				}
