@@ -64,7 +64,7 @@ namespace ClientFramework.App
 			stateMachine = new StateMachine<byte>();
 			
 			_initializationTaskQueue = new TaskQueue(TaskQueue.TaskQueueMode.FailOnAnyTask, false);
-			_initializationTaskQueue.eventMessenger.AddListener(20002, OnInitializationTaskComplete);
+			_initializationTaskQueue.eventMessenger.AddListener((int) TaskEventType.Complete, OnInitializationTaskComplete);
 			
 			Transform cameraTransform = transform.Find("Camera");
 			if (cameraTransform != null)

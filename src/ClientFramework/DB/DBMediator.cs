@@ -37,8 +37,8 @@ namespace ClientFramework.DB
                 return false;
             }
             _server = CreateServerProxy();
-            _server.eventMessenger.AddListener(20202, OnConnectionError);
-            _server.eventMessenger.AddListener(20201, OnConnectionEstablished);
+            _server.eventMessenger.AddListener((int) ConnectionEventType.ConnectionError, OnConnectionError);
+            _server.eventMessenger.AddListener((int) ConnectionEventType.ConnectionEstablished, OnConnectionEstablished);
             return true;
         }
 
@@ -154,8 +154,8 @@ namespace ClientFramework.DB
             }
             if (_server != null)
             {
-                _server.eventMessenger.RemoveListener(20202, OnConnectionError);
-                _server.eventMessenger.RemoveListener(20201, OnConnectionEstablished);
+                _server.eventMessenger.RemoveListener((int) ConnectionEventType.ConnectionError, OnConnectionError);
+                _server.eventMessenger.RemoveListener((int) ConnectionEventType.ConnectionEstablished, OnConnectionEstablished);
                 _server.Dispose();
                 _server = null;
             }

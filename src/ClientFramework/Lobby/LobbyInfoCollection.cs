@@ -65,7 +65,7 @@ namespace ClientFramework.Lobby
                 battleLobbyInfo.userMemberData.currentlyInRoom = false;
             }
             battleLobbyInfo.lastShortUpdate = DateTime.Now;
-            eventMessenger.Raise(new SimpleEvent(20301));
+            eventMessenger.Raise(new SimpleEvent((int) LobbyEventType.BattlesInfoChanged));
         }
 
         public BattleLobbyInfo UpdateFullBattleLobbyData(BattleLobbyData fullBattleLobbyData)
@@ -108,7 +108,7 @@ namespace ClientFramework.Lobby
             battleLobbyInfo.onlineMemberCount = onlineMemberCount;
             battleLobbyInfo.lastShortUpdate = DateTime.Now;
             battleLobbyInfo.lastDetailUpdate = DateTime.Now;
-            eventMessenger.Raise(new SimpleEvent(20301));
+            eventMessenger.Raise(new SimpleEvent((int) LobbyEventType.BattlesInfoChanged));
             return battleLobbyInfo;
         }
 
@@ -130,7 +130,7 @@ namespace ClientFramework.Lobby
             {
                 return;
             }
-            eventMessenger.Raise(new SimpleEvent(20301));
+            eventMessenger.Raise(new SimpleEvent((int) LobbyEventType.BattlesInfoChanged));
         }
 
         public void AddOrUpdateLobbyMember(string battleId, RoomMemberData memberData)
@@ -186,7 +186,7 @@ namespace ClientFramework.Lobby
                 battleLobbyInfo.userMemberData.memberRole = memberData.memberRole;
                 battleLobbyInfo.userMemberData.currentlyInRoom = memberData.currentlyInRoom;
             }
-            eventMessenger.Raise(new SimpleEvent(20301));
+            eventMessenger.Raise(new SimpleEvent((int) LobbyEventType.BattlesInfoChanged));
         }
 
         public void RemoveUserFromLobby(string battleId, string userId)
@@ -217,7 +217,7 @@ namespace ClientFramework.Lobby
                 battleLobbyInfo.userMemberData.memberRole = RoomMemberRole.NotInRoom;
                 battleLobbyInfo.userMemberData.currentlyInRoom = false;
             }
-            eventMessenger.Raise(new SimpleEvent(20301));
+            eventMessenger.Raise(new SimpleEvent((int) LobbyEventType.BattlesInfoChanged));
         }
 
         public void UpdateRoomState(string battleId, RoomState roomState)
@@ -233,7 +233,7 @@ namespace ClientFramework.Lobby
                 return;
             }
             battleLobbyInfo.roomState = roomState;
-            eventMessenger.Raise(new SimpleEvent(20301));
+            eventMessenger.Raise(new SimpleEvent((int) LobbyEventType.BattlesInfoChanged));
         }
     }
 }

@@ -14,7 +14,7 @@ namespace ClientFramework.App
 			repository = new Repository();
 			resources = new ValueCollection();
 			
-			resources.eventMessenger.AddListener(20104, OnResourceChangedEvent);
+			resources.eventMessenger.AddListener((int) CollectionEvents.ValueChanged, OnResourceChangedEvent);
 		}
 		
 		public bool isDisposed {get; private set;}
@@ -91,7 +91,7 @@ namespace ClientFramework.App
 			
 			isDisposed = true;
 			
-			resources.eventMessenger.RemoveListener(20104, OnResourceChangedEvent);
+			resources.eventMessenger.RemoveListener((int) CollectionEvents.ValueChanged, OnResourceChangedEvent);
 			resources = null;
 			
 			repository.Dispose();

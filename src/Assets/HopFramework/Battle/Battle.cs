@@ -47,7 +47,7 @@ namespace ClientFramework.Battles
 				onBattleStarting(this);
 			}
 			
-			visualization.eventMessenger.AddListener(2, OnBattleFinished);
+			visualization.eventMessenger.AddListener((int) BaseGameEventType.BattleFinished, OnBattleFinished);
 			
 			simulation.Start();
 		}
@@ -87,7 +87,7 @@ namespace ClientFramework.Battles
 			
 			if (visualization != null)
 			{
-				visualization.eventMessenger.RemoveListener(2, OnBattleFinished);
+				visualization.eventMessenger.RemoveListener((int) BaseGameEventType.BattleFinished, OnBattleFinished);
 				visualization.Dispose();
 				visualization = null;
 			}

@@ -39,7 +39,7 @@ namespace ClientFramework.Battles.Launchers
             _battle = _battleMediator.CreateBattle();
             _battle.onBattleStarting = OnBattleStarting;
             _battle.onBattleComplete = OnBattleComplete;
-            _lobbyMediator.eventMessenger.AddListener(20001, OnRoomStateChanged);
+            _lobbyMediator.eventMessenger.AddListener((int) CommonEventCode.RoomStateChanged, OnRoomStateChanged);
             _waitWindow = ClientApplication.instance.ShowWaitWindow("Pve-битва", "Создание битвы", null);
             _lobbyMediator.CreatePveBattle(_battleDescription.gameType, _battleDescription, delegate (BattleLobbyInfo lobbyInfo) {
                 if (_waitWindow != null)
@@ -102,7 +102,7 @@ namespace ClientFramework.Battles.Launchers
                 _battle.Dispose();
                 _battle = null;
             }
-            _lobbyMediator.eventMessenger.RemoveListener(20001, OnRoomStateChanged);
+            _lobbyMediator.eventMessenger.RemoveListener((int) CommonEventCode.RoomStateChanged, OnRoomStateChanged);
             if (_lobbyInfo != null)
             {
                 _lobbyMediator.LeaveRoom(_lobbyInfo.id, null);

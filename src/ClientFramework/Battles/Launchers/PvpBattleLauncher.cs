@@ -40,7 +40,7 @@ namespace ClientFramework.Battles.Launchers
             _battle = _battleMediator.CreateBattle();
             _battle.onBattleStarting = OnBattleStarting;
             _battle.onBattleComplete = OnBattleComplete;
-            _lobbyMediator.eventMessenger.AddListener(25001, OnBattleCreated);
+            _lobbyMediator.eventMessenger.AddListener((int) LobbyEventCode.BattleCreated, OnBattleCreated);
             _waitWindow = ClientApplication.instance.ShowWaitWindow("Pvp-битва", "1/3 Подключение к лобби", null);
             _massDisposer.AddObject(_waitWindow);
             var playerDescription = _battleMediator.gameCoordinators[_gameType].GetPlayerDescription();
@@ -97,7 +97,7 @@ namespace ClientFramework.Battles.Launchers
                 return;
             }
             _waitWindow = ClientApplication.instance.ShowWaitWindow("Pvp-битва", "3/3 Ожидание запуска битвы", null);
-            _lobbyMediator.eventMessenger.AddListener(20001, OnLobbyRoomStateChanged);
+            _lobbyMediator.eventMessenger.AddListener((int) CommonEventCode.RoomStateChanged, OnLobbyRoomStateChanged);
         }
 
         private void OnLobbyRoomStateChanged(IEvent e)
@@ -112,7 +112,7 @@ namespace ClientFramework.Battles.Launchers
             {
                 _waitWindow.Dispose();
                 _waitWindow = null;
-                _lobbyMediator.eventMessenger.RemoveListener(20001, OnLobbyRoomStateChanged);
+                _lobbyMediator.eventMessenger.RemoveListener((int) CommonEventCode.RoomStateChanged, OnLobbyRoomStateChanged);
                 var modalWindow = ClientApplication.instance.ShowMessageWindow("Pvp-битва", "Лобби было распущено", Dispose);
                 _massDisposer.AddObject(modalWindow);
             }
@@ -120,7 +120,7 @@ namespace ClientFramework.Battles.Launchers
             {
                 _waitWindow.Dispose();
                 _waitWindow = null;
-                _lobbyMediator.eventMessenger.RemoveListener(20001, OnLobbyRoomStateChanged);
+                _lobbyMediator.eventMessenger.RemoveListener((int) CommonEventCode.RoomStateChanged, OnLobbyRoomStateChanged);
                 StartBattle();
             }
         }
@@ -150,8 +150,8 @@ namespace ClientFramework.Battles.Launchers
                 _battle.Dispose();
                 _battle = null;
             }
-            _lobbyMediator.eventMessenger.RemoveListener(25001, OnBattleCreated);
-            _lobbyMediator.eventMessenger.RemoveListener(20001, OnLobbyRoomStateChanged);
+            _lobbyMediator.eventMessenger.RemoveListener((int) LobbyEventCode.BattleCreated, OnBattleCreated);
+            _lobbyMediator.eventMessenger.RemoveListener((int) CommonEventCode.RoomStateChanged, OnLobbyRoomStateChanged);
             _lobbyMediator.LeaveRoom(_battleId, null);
             _lobbyMediator = null;
             _battleMediator = null;

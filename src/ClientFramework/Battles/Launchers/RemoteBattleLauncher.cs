@@ -33,7 +33,7 @@ namespace ClientFramework.Battles.Launchers
             _battle = _battleMediator.CreateBattle();
             _battle.onBattleStarting = OnBattleStarting;
             _battle.onBattleComplete = OnBattleComplete;
-            _lobbyMediator.eventMessenger.AddListener(20001, OnRoomStateChanged);
+            _lobbyMediator.eventMessenger.AddListener((int) CommonEventCode.RoomStateChanged, OnRoomStateChanged);
             var gameCoordinator = _battleMediator.gameCoordinators[_lobbyInfo.battleDescription.gameType];
             var gameSimulation = new RemoteGameSimulation(_battleMediator, _lobbyInfo.id);
             var gameVisualization = gameCoordinator.CreateGameVisualization(gameSimulation, _lobbyInfo.battleDescription);
@@ -60,7 +60,7 @@ namespace ClientFramework.Battles.Launchers
                 _battle.Dispose();
                 _battle = null;
             }
-            _lobbyMediator.eventMessenger.RemoveListener(20001, OnRoomStateChanged);
+            _lobbyMediator.eventMessenger.RemoveListener((int) CommonEventCode.RoomStateChanged, OnRoomStateChanged);
             _lobbyMediator.LeaveRoom(_lobbyInfo.id, null);
             _lobbyMediator = null;
             _battleMediator = null;

@@ -1,5 +1,6 @@
 using ClientFramework.Battles;
 using ClientFramework.Lobby;
+using ClientFramework.Server;
 using Framework.Common;
 using Framework.Common.Tasks;
 
@@ -14,8 +15,8 @@ namespace App.InitTasks
 			 base.Start();
 
 			 var connection = HopApplication.instance.battleMediator.server; 
-			 connection.eventMessenger.AddListener(20202, OnConnectionError);
-			 connection.eventMessenger.AddListener(20204, OnConnectionAuthenticated);
+			 connection.eventMessenger.AddListener((int) ConnectionEventType.ConnectionError, OnConnectionError);
+			 connection.eventMessenger.AddListener((int) ConnectionEventType.ConnectionAuthenticated, OnConnectionAuthenticated);
 			 connection.Connect(HopApplication.instance.settings.ServerUrl, HopApplication.instance.settings.BattleServerAppId);
 			 _started = true;
 		 }
@@ -40,8 +41,8 @@ namespace App.InitTasks
 			 if (_started)
 			 {
 				 var connection = HopApplication.instance.battleMediator.server;
-				 connection.eventMessenger.RemoveListener(20202, OnConnectionError);
-				 connection.eventMessenger.RemoveListener(20204, OnConnectionAuthenticated);
+				 connection.eventMessenger.RemoveListener((int) ConnectionEventType.ConnectionError, OnConnectionError);
+				 connection.eventMessenger.RemoveListener((int) ConnectionEventType.ConnectionAuthenticated, OnConnectionAuthenticated);
 			 }
 
 			 base.Dispose();

@@ -252,7 +252,7 @@ namespace ClientFramework.Lobby
 
             var request = new JoinAutoLobbyRoomOpRequest
             {
-                roomId = "AutoLobby",
+                roomId = AutoLobbyInfo.AUTO_LOBBY_ID,
                 gameType = gameType,
                 playerDescription = playerDescription
             };

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ClientFramework;
 using Framework.GameCore;
 using Framework.GameCore.Data;
 using Framework.GameCore.HexLib;
@@ -23,12 +24,12 @@ namespace HexTest
 
         public IHexCell GetCell(CellPoint cellPoint)
         {
-            if (cellPoint.x < 0 || cellPoint.x >= 8
-                || cellPoint.z < 0 || cellPoint.z >= 7)
+            if (cellPoint.x < 0 || cellPoint.x >= cellXCount
+                || cellPoint.z < 0 || cellPoint.z >= cellZCount)
             {
                 return null;
             }
-            var index = cellPoint.x + cellPoint.z * 8;
+            var index = cellPoint.x + cellPoint.z * cellXCount;
             return _cells[index];
         }
 
@@ -36,9 +37,9 @@ namespace HexTest
         {
             var canvas = GameObject.Find("Canvas");
             _cells = new List<HexCell>(56);
-            for (int z = 0; z < 7; z++)
+            for (int z = 0; z < cellZCount; z++)
             {
-                for (int x = 0; x < 8; x++)
+                for (int x = 0; x < cellXCount; x++)
                 {
                     GameObject cellGO = Instantiate(cellPrefab);
                     cellGO.name = "Cell " + x + " " + z;
@@ -76,7 +77,7 @@ namespace HexTest
 
         void Update()
         {
-            if (Input.GetMouseButtonUp(0))
+            if (Input.GetMouseButtonUp((int) MouseButton.Left))
             {
                 RaycastHit hit;
                 GameObject go;
