@@ -23,8 +23,7 @@ namespace ClientFramework
             {
                 go.transform.SetParent(parent, false);
             }
-            var component = go.AddComponent<T>();
-            return component;
+            return go.AddComponent<T>();
         }
     }
 }

@@ -64,13 +64,11 @@ namespace ClientFramework.App
 
 		public virtual AppUserData GetUserData()
 		{
-			AppUserData userData = new AppUserData
+			return new AppUserData
 			{
 				id = userId,
 				resources = resources.GetAllValues()
 			};
-			
-			return userData;
 		}
 
 		public virtual UserAuthData GetAuthData()

@@ -51,7 +51,7 @@ namespace ClientFramework.App
                 _lastScreenWidth = Screen.width;
                 _lastScreenHeight = Screen.height;
                 
-                _canvasScaler.scaleFactor = (float)_lastScreenHeight / (float)designHeight;
+                _canvasScaler.scaleFactor = (float)_lastScreenHeight / designHeight;
             }
         }
         

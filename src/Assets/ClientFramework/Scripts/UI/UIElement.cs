@@ -13,7 +13,7 @@ namespace ClientFramework.UI
         // A copy of the prefab under the parent; initialized now or by its owner later, shown or hidden.
         public static T Create<T>(string prefabPath, Transform parent, bool initialize, bool show) where T : UIElement
         {
-            var go = (GameObject) Instantiate(PrefabCache.Instance.GetPrefab(prefabPath));
+            var go = Instantiate(PrefabCache.Instance.GetPrefab(prefabPath));
             go.SetActive(false);
             go.transform.SetParent(parent, false);
 

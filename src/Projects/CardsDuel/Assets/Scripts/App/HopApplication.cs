@@ -113,8 +113,7 @@ namespace App
             {
 	            MessageWindow.Create("Битва идет", "Подключиться к битве?", () =>
 	            {
-		            var lobbyInfo = lobbyInfos[0];
-		            var lobbyId = lobbyInfo.id;
+		            var lobbyId = lobbyInfos[0].id;
                     
                     var go = new GameObject("pve battle launcher");
 	            	var launcher = go.AddComponent<RemoteBattleLauncher>();
