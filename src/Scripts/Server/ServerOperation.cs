@@ -8,10 +8,10 @@ namespace ClientFramework.Server
         protected Action<ServerOperation> _onOperationCompleteCallback;
         protected int _startTime = -1;
 
-        public ServerOperation(ProtoOperationRequest protoOprequest,
+        public ServerOperation(ProtoOperationRequest protoOpRequest,
             Action<ServerOperation> onOperationCompleteCallback)
         {
-            request = protoOprequest;
+            request = protoOpRequest;
             _onOperationCompleteCallback = onOperationCompleteCallback;
         }
 

@@ -148,9 +148,9 @@ namespace ClientFramework.Lobby
         {
             if (_connectionCallback != null)
             {
-                var c = _connectionCallback;
+                var callback = _connectionCallback;
                 _connectionCallback = null;
-                c(false);
+                callback(false);
             }
         }
 
@@ -158,9 +158,9 @@ namespace ClientFramework.Lobby
         {
             if (_connectionCallback != null)
             {
-                var c = _connectionCallback;
+                var callback = _connectionCallback;
                 _connectionCallback = null;
-                c(true);
+                callback(true);
             }
         }
 

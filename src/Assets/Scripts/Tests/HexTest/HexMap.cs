@@ -98,10 +98,10 @@ namespace HexTest
             var cell = (HexCell) GetCell(cellPoint);
             var pathMap = HexUtils.CalculatePathMap(new HexPositionData(cellPoint, HexDirection.E), 4, this);
 
-            foreach (var cll in _cells)
+            foreach (var mapCell in _cells)
             {
-                cll.SetColor(new Color(0, 0, 0, 0.5f));
-                cll.ui.text.text = cll.GetCellPoint().ToString();
+                mapCell.SetColor(new Color(0, 0, 0, 0.5f));
+                mapCell.ui.text.text = mapCell.GetCellPoint().ToString();
             }
 
             cell.SetColor(new Color(1, 0, 0, 0.5f));
@@ -115,9 +115,9 @@ namespace HexTest
             for (int i = 0; i < path.Count; i++)
             {
                 var pointData = path[i];
-                var pcell = (HexCell) GetCell(pointData.ToCellPoint());
-                pcell.SetColor(new Color(0, 0, 1, 0.5f));
-                pcell.ui.text.text = i.ToString();
+                var pathCell = (HexCell) GetCell(pointData.ToCellPoint());
+                pathCell.SetColor(new Color(0, 0, 1, 0.5f));
+                pathCell.ui.text.text = i.ToString();
             }
         }
 
