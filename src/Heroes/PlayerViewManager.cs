@@ -20,12 +20,12 @@ namespace GameVis.Heroes
         {
             var gameGO = new GameObject("Player " + playerData.id);
             gameGO.transform.parent = itemContainer;
-            PlayerView unit = gameGO.AddComponent<PlayerView>();
-            unit.Initialize(playerData);
+            PlayerView playerView = gameGO.AddComponent<PlayerView>();
+            playerView.Initialize(playerData);
 
-            items.Add(unit.id, unit);
+            items.Add(playerView.id, playerView);
 
-            return unit;
+            return playerView;
         }
 
         public void RemoveItem(PlayerView playerView, bool dispose)

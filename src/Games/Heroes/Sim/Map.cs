@@ -66,15 +66,15 @@ namespace Games.Heroes.Sim
         
         private void OnUnitAddedEvent(IEvent @event)
         {
-            UnitEvent unitMovedEvent = (UnitEvent) @event;
-            Unit unit = _simulation.unitManager.units[unitMovedEvent.unitId];
+            UnitEvent unitEvent = (UnitEvent) @event;
+            Unit unit = _simulation.unitManager.units[unitEvent.unitId];
             RegisterUnit(unit);
         }
 
         private void OnUnitRemovedEvent(IEvent @event)
         {
-            UnitEvent unitMovedEvent = (UnitEvent) @event;
-            Unit unit = _simulation.unitManager.units[unitMovedEvent.unitId];
+            UnitEvent unitEvent = (UnitEvent) @event;
+            Unit unit = _simulation.unitManager.units[unitEvent.unitId];
             UnregisterUnit(unit);
         }
         

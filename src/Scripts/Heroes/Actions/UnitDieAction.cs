@@ -18,9 +18,9 @@ namespace GameVis.Heroes.Actions
 		{
 			if (state != TaskState.NotStarted)
 				throw new InvalidOperationException();
-			UnitDie_GameActionData attackActionData = (UnitDie_GameActionData) actionData;
-			Debug.LogWarning("UnitDieAction.Start " + attackActionData.unitId);
-			_unitView = gameVisualization.unitViewManager.GetUnitView(attackActionData.unitId);
+			UnitDie_GameActionData dieActionData = (UnitDie_GameActionData) actionData;
+			Debug.LogWarning("UnitDieAction.Start " + dieActionData.unitId);
+			_unitView = gameVisualization.unitViewManager.GetUnitView(dieActionData.unitId);
 			_unitView.animator.SetBool("Dead", true);
 			base.Start();
 		}

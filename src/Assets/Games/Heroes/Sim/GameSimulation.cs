@@ -55,15 +55,15 @@ namespace Games.Heroes.Sim
             battleResult = result;
             result.playerStats = new Dictionary<int, PlayerBattleStatisticData>();
 
-            int rightId = MagicNumbers.leftPlayerId;
+            int playerId = MagicNumbers.leftPlayerId;
             foreach (var playerDescription in battleDescription.players.Values)
             {
-                if (rightId > MagicNumbers.rightPlayerId)
+                if (playerId > MagicNumbers.rightPlayerId)
                 {
                     throw new Exception();
                 }
                 
-                Player player = new Player(rightId, this);
+                Player player = new Player(playerId, this);
                 player.userId = playerDescription.userId;
                 player.userName = playerDescription.userName;
 
@@ -74,16 +74,16 @@ namespace Games.Heroes.Sim
 
                 playerManager.items.Add(player.id, player);
 
-                result.playerStats[rightId] = new PlayerBattleStatisticData{ id = rightId };
+                result.playerStats[playerId] = new PlayerBattleStatisticData{ id = playerId };
                 
 
                 if (playerDescription.type == PlayerType.AI)
                 {
-                    AIPlayerController aiPlayerController = new AIPlayerController(rightId, this);
+                    AIPlayerController aiPlayerController = new AIPlayerController(playerId, this);
                     _aiPlayerControllers.Add(aiPlayerController);
                 }
 
-                rightId++;
+                playerId++;
             }
             
         }

@@ -157,10 +157,10 @@ namespace Games.Heroes.AI
 			}
 
 			// Move
-			var availableAll = pathMap.GetAvailableCells();
-			var availableCellsAll = availableAll.Count();
+			var availableCells = pathMap.GetAvailableCells();
+			var availableCellCount = availableCells.Count();
 
-			if (availableCellsAll == 0)
+			if (availableCellCount == 0)
 			{
 				var cmd = new UnitDefendGameCommand
 				{
@@ -173,13 +173,13 @@ namespace Games.Heroes.AI
 				return ;
 			}
 
-			var targetCellInd = rnd.Next(availableCellsAll);
+			var targetCellInd = rnd.Next(availableCellCount);
 
-			var targetCell2 = availableAll.ElementAt(targetCellInd).GetCellPoint();
+			var targetPoint = availableCells.ElementAt(targetCellInd).GetCellPoint();
 
-			path = pathMap.FindPath(targetCell2);
+			path = pathMap.FindPath(targetPoint);
 
-			var moveCmd2 = new UnitTurnGameCommand
+			var moveOnlyCmd = new UnitTurnGameCommand
 			{
 				roomId = _gameSimulation.battleId,
 				playerId = playerId,
@@ -187,7 +187,7 @@ namespace Games.Heroes.AI
 				path = path,
 			};
 
-			_gameSimulation.AddGameCommand(moveCmd2);
+			_gameSimulation.AddGameCommand(moveOnlyCmd);
 		}
 
 		public List<Cell> GetUnitsInRadius(PathMap pathMap, CellPoint cellPoint, int radius)
