@@ -30,8 +30,7 @@ namespace Games.Heroes.Sim
         private void OnUnitAddedEvent(Framework.Common.IEvent @event)
         {
             UnitEvent unitAddedEvent = (UnitEvent) @event;
-            GameSimulation gameSimulation = _simulation;
-            Unit unit = gameSimulation.unitManager.units[unitAddedEvent.unitId];
+            Unit unit = _simulation.unitManager.units[unitAddedEvent.unitId];
 
             if (unit.playerId == id)
             {
@@ -42,8 +41,7 @@ namespace Games.Heroes.Sim
         private void OnUnitRemovedEvent(Framework.Common.IEvent @event)
         {
             UnitEvent unitRemovedEvent = (UnitEvent) @event;
-            GameSimulation gameSimulaion = _simulation;
-            Unit unit = gameSimulaion.unitManager.units[unitRemovedEvent.unitId];
+            Unit unit = _simulation.unitManager.units[unitRemovedEvent.unitId];
 
             if (unit.playerId == id)
             {

@@ -145,7 +145,7 @@ namespace GameVis.Heroes.Controls
 				enemyUnitId = visEnemyUnit.unitId;
 				targetAttackCell = targetCell;
 				Debug.Log("enemyUnitId=" + enemyUnitId);
-				int maxMovesWithAttack = (int) Math.Floor((float)(selectedUnit.type.actionPoints - selectedUnit.type.attackCost) / (float)selectedUnit.type.moveCost);
+				int maxMovesWithAttack = (int) Math.Floor((float)(selectedUnit.type.actionPoints - selectedUnit.type.attackCost) / selectedUnit.type.moveCost);
 				targetCell = HexUtils.FindNearestAvailableCell(pathMap, targetPoint, maxMovesWithAttack, selectedUnit.type.attackRange);
 				if (targetCell == null)
 					return null; // unreachable target
@@ -222,8 +222,8 @@ namespace GameVis.Heroes.Controls
 			gameVisualization.selectionIndicatorGO.SetActive(true);
 			gameVisualization.selectionIndicatorGO.transform.position = selectedUnit.transform.position;
 
-			int maxMoves = (int) Math.Floor((float) (selectedUnit.type.actionPoints) / (float) selectedUnit.type.moveCost);
-			int maxMovesWithAttack = (int) Math.Floor((float) (selectedUnit.type.actionPoints - selectedUnit.type.attackCost) / (float) selectedUnit.type.moveCost);
+			int maxMoves = (int) Math.Floor((float) selectedUnit.type.actionPoints / selectedUnit.type.moveCost);
+			int maxMovesWithAttack = (int) Math.Floor((float) (selectedUnit.type.actionPoints - selectedUnit.type.attackCost) / selectedUnit.type.moveCost);
 			int maxEnemyDistance = maxMovesWithAttack + selectedUnit.type.attackRange;
 			
 			Debug.Log("maxMoves=" + maxMoves + " maxMovesWithAttack=" + maxMovesWithAttack + " maxEnemyDistance="+maxEnemyDistance);

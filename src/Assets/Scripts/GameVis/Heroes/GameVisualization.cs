@@ -117,7 +117,7 @@ namespace GameVis.Heroes
             playerViewManager.itemContainer = gameGO.transform;
             playerViewManager.gameVisualization = this;
 
-            gameGO = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Heroes/SelectionIndicator"));
+            gameGO = GameObject.Instantiate(Resources.Load<GameObject>("Heroes/SelectionIndicator"));
             selectionIndicatorGO = gameGO;
             selectionIndicatorGO.SetActive(false);
 
