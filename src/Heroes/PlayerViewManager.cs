@@ -1,4 +1,5 @@
 using Framework.GameCore.Data.Events;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using System.Collections.Generic;
 using UnityEngine;
@@ -61,7 +62,7 @@ namespace GameVis.Heroes
         {
             foreach (var item in items.Values)
             {
-                item.placeQuote = 2;
+                item.placeQuote = MagicNumbers.placeQuotePerRound;
             }
         }
 

@@ -7,6 +7,7 @@ using Framework.GameCore.HexLib;
 using GameVis.Heroes.Map;
 using GameVis.Heroes.UI;
 using GameVis.Heroes.Units;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using Games.Heroes.Core.Data.Commands;
 using UnityEngine;
@@ -245,10 +246,10 @@ namespace GameVis.Heroes.Controls
 			if (visUnit != null)
 				return;
 
-			if (player.id == 1 && cellView.x != 0 || player.id == 2 && cellView.x != 7)
+			if (player.id == MagicNumbers.leftPlayerId && cellView.x != 0 || player.id == MagicNumbers.rightPlayerId && cellView.x != 7)
 				return;
 
-			HexPositionData unitPosition = new HexPositionData(cellView.GetCellPoint(), player.id == 1 ? HexDirection.E : HexDirection.W);
+			HexPositionData unitPosition = new HexPositionData(cellView.GetCellPoint(), player.id == MagicNumbers.leftPlayerId ? HexDirection.E : HexDirection.W);
 			PlaceUnitGameCommand playerTurnCommand = new PlaceUnitGameCommand
 			{
 				playerId = player.id, 

@@ -2,6 +2,7 @@ using System;
 using ClientFramework;
 using Framework.GameCore;
 using GameVis.Heroes.UI;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using UnityEngine;
 
@@ -84,7 +85,7 @@ namespace GameVis.Heroes.Controls
 			GameObject draggingUnitGO = (GameObject) Instantiate(Resources.Load("Heroes/Units/Prefabs/" + _draggingPocketUnit.unitTypeId));
 			draggingUnitGO.name = _draggingPocketUnit.unitTypeId + " " + _draggingPocketUnit.unitId;
 			_draggingUnit = draggingUnitGO.transform;
-			HexDirection direction = _appPlayerController.player.id == 1 ? HexDirection.E : HexDirection.W;
+			HexDirection direction = _appPlayerController.player.id == MagicNumbers.leftPlayerId ? HexDirection.E : HexDirection.W;
 			_draggingUnit.rotation = VisUtils.HexDirectionToQuaternion(direction);
 
 			UpdateDraggingUnitPosition();

@@ -6,6 +6,7 @@ using Framework.GameCore;
 using Framework.GameCore.Data;
 using Framework.GameCore.Data.Events;
 using Framework.GameCore.HexLib;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using Games.Heroes.Core.Data.Commands;
 using Games.Heroes.Sim;
@@ -52,10 +53,10 @@ namespace Games.Heroes.AI
 				var pocketUnit = player.pocketUnits.Values.First();
 
 				var availablePositions = new List<HexPositionData>();
-				var column = player.id == 1 ? 0 : 7;
-				var dir = player.id == 1 ? HexDirection.E : HexDirection.W;
+				var column = player.id == MagicNumbers.leftPlayerId ? 0 : 7;
+				var dir = player.id == MagicNumbers.leftPlayerId ? HexDirection.E : HexDirection.W;
 
-				for (var i = 0; i < 7; ++i)
+				for (var i = 0; i < MagicNumbers.cellZCount; ++i)
 				{
 					var unit = _gameSimulation.unitManager.GetUnitAt(new CellPoint(column, i));
 					if (unit != null) continue;

@@ -16,6 +16,7 @@ using ClientFramework;
 using ClientFramework.App;
 using ClientFramework.Battles;
 using ClientFramework.UI.Screens;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using GameVis.Heroes.UI;
 using Games.Common.Data.Events;
@@ -247,8 +248,8 @@ namespace GameVis.Heroes
                 }
             }
 
-            battleScreen.playerAName.text = playerViewManager.GetPlayer(1).userName;
-            battleScreen.playerBName.text = playerViewManager.GetPlayer(2).userName;
+            battleScreen.playerAName.text = playerViewManager.GetPlayer(MagicNumbers.leftPlayerId).userName;
+            battleScreen.playerBName.text = playerViewManager.GetPlayer(MagicNumbers.rightPlayerId).userName;
             battleScreen.roundNumText.text = "Round " + battleData.roundNum;
 
             mapView.SetDefaultHighlightMode();

@@ -6,13 +6,14 @@ using GameVis.Heroes.Units;
 
 using ClientFramework;
 using Framework.GameCore.HexLib;
+using Games.Heroes.Core;
 
 namespace GameVis.Heroes.Map
 {
     public class MapView : PumpBehaviour, IHexMap
     {
-        public int cellXCount { get { return 8; } }
-        public int cellZCount { get { return 7; } }
+        public int cellXCount { get { return MagicNumbers.cellXCount; } }
+        public int cellZCount { get { return MagicNumbers.cellZCount; } }
         public List<CellView> cellViews { get; private set; }
         
         public GameVisualization gameVisualization { get; private set; }
@@ -43,7 +44,7 @@ namespace GameVis.Heroes.Map
                 {
                     GameObject cellGO = GameObject.Instantiate(Resources.Load<GameObject>("Heroes/Cell"));
                     cellGO.name = "Cell " + j + " " + i;
-                    cellGO.transform.localScale = Vector3.one * 4f;
+                    cellGO.transform.localScale = Vector3.one * VisUtils.cellScale;
 
                     cellGO.transform.position = VisUtils.GetCellViewPosition(j, i);
                     cellGO.transform.SetParent(this.transform);
@@ -185,9 +186,9 @@ namespace GameVis.Heroes.Map
                 }
             }
 
-            int xPlacementZone = (gameVisualization.appPlayerController.player.id == 1) ? 0 : 7;
+            int xPlacementZone = (gameVisualization.appPlayerController.player.id == MagicNumbers.leftPlayerId) ? 0 : 7;
 
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < cellZCount; i++)
             {
                 CellPoint pos = new CellPoint(xPlacementZone, i);
                 UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(pos);

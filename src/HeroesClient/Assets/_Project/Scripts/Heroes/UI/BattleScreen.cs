@@ -3,6 +3,7 @@ using ClientFramework;
 using ClientFramework.UI;
 using ClientFramework.UI.Screens;
 using Framework.GameCore.Data;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using GameVis.Heroes.Map;
 using GameVis.Heroes.Units;
@@ -97,11 +98,11 @@ namespace GameVis.Heroes.UI
 
         public void SetCurrentPlayerTurn(int playerId, bool activePhase)
         {
-            playerAHighlight.enabled = playerId == 1;
-            playerAState.text = activePhase && playerId == 1 ? "Ходит" : "Ждет";
+            playerAHighlight.enabled = playerId == MagicNumbers.leftPlayerId;
+            playerAState.text = activePhase && playerId == MagicNumbers.leftPlayerId ? "Ходит" : "Ждет";
 
-            playerBHighlight.enabled = playerId == 2;
-            playerBState.text = activePhase && playerId == 2 ? "Ходит" : "Ждет";
+            playerBHighlight.enabled = playerId == MagicNumbers.rightPlayerId;
+            playerBState.text = activePhase && playerId == MagicNumbers.rightPlayerId ? "Ходит" : "Ждет";
         }
 
         public CellView GetCellUnderMouse()
