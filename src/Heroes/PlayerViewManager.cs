@@ -1,4 +1,5 @@
 using Framework.GameCore.Data.Events;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,12 +21,12 @@ namespace GameVis.Heroes
         {
             var gameGO = new GameObject("Player " + playerData.id);
             gameGO.transform.parent = itemContainer;
-            PlayerView unit = gameGO.AddComponent<PlayerView>();
-            unit.Initialize(playerData);
+            PlayerView playerView = gameGO.AddComponent<PlayerView>();
+            playerView.Initialize(playerData);
 
-            items.Add(unit.id, unit);
+            items.Add(playerView.id, playerView);
 
-            return unit;
+            return playerView;
         }
 
         public void RemoveItem(PlayerView playerView, bool dispose)
@@ -61,7 +62,7 @@ namespace GameVis.Heroes
         {
             foreach (var item in items.Values)
             {
-                item.placeQuote = 2;
+                item.placeQuote = MagicNumbers.placeQuotePerRound;
             }
         }
 

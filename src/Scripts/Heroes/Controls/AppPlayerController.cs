@@ -7,6 +7,7 @@ using Framework.GameCore.HexLib;
 using GameVis.Heroes.Map;
 using GameVis.Heroes.UI;
 using GameVis.Heroes.Units;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using Games.Heroes.Core.Data.Commands;
 using UnityEngine;
@@ -145,7 +146,7 @@ namespace GameVis.Heroes.Controls
 				enemyUnitId = visEnemyUnit.unitId;
 				targetAttackCell = targetCell;
 				Debug.Log("enemyUnitId=" + enemyUnitId);
-				int maxMovesWithAttack = (int) Math.Floor((float)(selectedUnit.type.actionPoints - selectedUnit.type.attackCost) / (float)selectedUnit.type.moveCost);
+				int maxMovesWithAttack = (int) Math.Floor((float)(selectedUnit.type.actionPoints - selectedUnit.type.attackCost) / selectedUnit.type.moveCost);
 				targetCell = HexUtils.FindNearestAvailableCell(pathMap, targetPoint, maxMovesWithAttack, selectedUnit.type.attackRange);
 				if (targetCell == null)
 					return null; // unreachable target
@@ -222,8 +223,8 @@ namespace GameVis.Heroes.Controls
 			gameVisualization.selectionIndicatorGO.SetActive(true);
 			gameVisualization.selectionIndicatorGO.transform.position = selectedUnit.transform.position;
 
-			int maxMoves = (int) Math.Floor((float) (selectedUnit.type.actionPoints) / (float) selectedUnit.type.moveCost);
-			int maxMovesWithAttack = (int) Math.Floor((float) (selectedUnit.type.actionPoints - selectedUnit.type.attackCost) / (float) selectedUnit.type.moveCost);
+			int maxMoves = (int) Math.Floor((float) selectedUnit.type.actionPoints / selectedUnit.type.moveCost);
+			int maxMovesWithAttack = (int) Math.Floor((float) (selectedUnit.type.actionPoints - selectedUnit.type.attackCost) / selectedUnit.type.moveCost);
 			int maxEnemyDistance = maxMovesWithAttack + selectedUnit.type.attackRange;
 			
 			Debug.Log("maxMoves=" + maxMoves + " maxMovesWithAttack=" + maxMovesWithAttack + " maxEnemyDistance="+maxEnemyDistance);
@@ -245,10 +246,10 @@ namespace GameVis.Heroes.Controls
 			if (visUnit != null)
 				return;
 
-			if (player.id == 1 && cellView.x != 0 || player.id == 2 && cellView.x != 7)
+			if (player.id == MagicNumbers.leftPlayerId && cellView.x != 0 || player.id == MagicNumbers.rightPlayerId && cellView.x != 7)
 				return;
 
-			HexPositionData unitPosition = new HexPositionData(cellView.GetCellPoint(), player.id == 1 ? HexDirection.E : HexDirection.W);
+			HexPositionData unitPosition = new HexPositionData(cellView.GetCellPoint(), player.id == MagicNumbers.leftPlayerId ? HexDirection.E : HexDirection.W);
 			PlaceUnitGameCommand playerTurnCommand = new PlaceUnitGameCommand
 			{
 				playerId = player.id, 

@@ -6,6 +6,7 @@ using Framework.GameCore;
 using Framework.GameCore.Data;
 using Framework.GameCore.Data.Events;
 using Framework.GameCore.HexLib;
+using Games.Heroes.Core;
 using Games.Heroes.Core.Data;
 using Games.Heroes.Core.Data.Commands;
 using Games.Heroes.Sim;
@@ -52,10 +53,10 @@ namespace Games.Heroes.AI
 				var pocketUnit = player.pocketUnits.Values.First();
 
 				var availablePositions = new List<HexPositionData>();
-				var column = player.id == 1 ? 0 : 7;
-				var dir = player.id == 1 ? HexDirection.E : HexDirection.W;
+				var column = player.id == MagicNumbers.leftPlayerId ? 0 : 7;
+				var dir = player.id == MagicNumbers.leftPlayerId ? HexDirection.E : HexDirection.W;
 
-				for (var i = 0; i < 7; ++i)
+				for (var i = 0; i < MagicNumbers.cellZCount; ++i)
 				{
 					var unit = _gameSimulation.unitManager.GetUnitAt(new CellPoint(column, i));
 					if (unit != null) continue;
@@ -157,10 +158,10 @@ namespace Games.Heroes.AI
 			}
 
 			// Move
-			var availableAll = pathMap.GetAvailableCells();
-			var availableCellsAll = availableAll.Count();
+			var availableCells = pathMap.GetAvailableCells();
+			var availableCellCount = availableCells.Count();
 
-			if (availableCellsAll == 0)
+			if (availableCellCount == 0)
 			{
 				var cmd = new UnitDefendGameCommand
 				{
@@ -173,13 +174,13 @@ namespace Games.Heroes.AI
 				return ;
 			}
 
-			var targetCellInd = rnd.Next(availableCellsAll);
+			var targetCellInd = rnd.Next(availableCellCount);
 
-			var targetCell2 = availableAll.ElementAt(targetCellInd).GetCellPoint();
+			var targetPoint = availableCells.ElementAt(targetCellInd).GetCellPoint();
 
-			path = pathMap.FindPath(targetCell2);
+			path = pathMap.FindPath(targetPoint);
 
-			var moveCmd2 = new UnitTurnGameCommand
+			var moveOnlyCmd = new UnitTurnGameCommand
 			{
 				roomId = _gameSimulation.battleId,
 				playerId = playerId,
@@ -187,7 +188,7 @@ namespace Games.Heroes.AI
 				path = path,
 			};
 
-			_gameSimulation.AddGameCommand(moveCmd2);
+			_gameSimulation.AddGameCommand(moveOnlyCmd);
 		}
 
 		public List<Cell> GetUnitsInRadius(PathMap pathMap, CellPoint cellPoint, int radius)
