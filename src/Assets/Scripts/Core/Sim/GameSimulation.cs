@@ -51,8 +51,8 @@ namespace Games.Duel.Sim
 				var player = new Player(i, this);
 				player.userId = playerDescription.userId;
 				player.userName = playerDescription.userName;
-				player.health = 3;
-				player.position = new CellPoint(RandomUtils.SharedRandom.Next(3), RandomUtils.SharedRandom.Next(3));
+				player.health = MagicNumbers.maxPlayerHealth;
+				player.position = new CellPoint(RandomUtils.SharedRandom.Next(MagicNumbers.cellXCount), RandomUtils.SharedRandom.Next(MagicNumbers.cellZCount));
 				playerManager.items.Add(player.id, player);
 
 				if (playerDescription.type == PlayerType.AI)
@@ -113,9 +113,9 @@ namespace Games.Duel.Sim
 					var playerWithTurn = (Player) currentPlayerTurn;
 					playerWithTurn.endTurn = true;
 					playerWithTurn.timeoutSkippedTurns++;
-					if (playerWithTurn.timeoutSkippedTurns >= 3)
+					if (playerWithTurn.timeoutSkippedTurns >= MagicNumbers.maxTimeoutSkipTurns)
 					{
-						var winnerPlayerId = currentPlayerTurn.id == 1 ? 2 : 1;
+						var winnerPlayerId = MagicNumbers.GetOpponentPlayerId(currentPlayerTurn.id);
 						var result = (GameResult) battleResult;
 						result.winnerPlayerId = winnerPlayerId;
 						Finish();
@@ -130,19 +130,19 @@ namespace Games.Duel.Sim
 
 		protected override bool CheckForEndBattle()
 		{
-			if (playerManager.items[1].IsDefeated())
+			if (playerManager.items[MagicNumbers.leftPlayerId].IsDefeated())
 			{
 
 				var result2 = (GameResult) battleResult;
-				result2.winnerPlayerId = 2;
+				result2.winnerPlayerId = MagicNumbers.rightPlayerId;
 				Finish();
 				return true;
 			}
 
-			if (playerManager.items[2].IsDefeated())
+			if (playerManager.items[MagicNumbers.rightPlayerId].IsDefeated())
 			{
 				var result1 = (GameResult) battleResult;
-				result1.winnerPlayerId = 1;
+				result1.winnerPlayerId = MagicNumbers.leftPlayerId;
 				Finish();
 				return true;
 			}
@@ -157,7 +157,7 @@ namespace Games.Duel.Sim
 			actionDataList = new List<GameActionData>();
 
 			var player = currentPlayerTurn as Player;
-			if (command.type == 1)
+			if (command.type == (byte) GameCommandType.Move)
 			{
 				if (!player.isAttacked || player.isMoved)
 				{
@@ -198,7 +198,7 @@ namespace Games.Duel.Sim
 				eventMessenger.Raise(_eventBuilder.CreatePlayerTurnFinishedEvent());
 				NextStep();
 			}
-			else if (command.type == 2)
+			else if (command.type == (byte) GameCommandType.Attack)
 			{
 				if (player.isAttacked)
 				{
@@ -220,7 +220,7 @@ namespace Games.Duel.Sim
 					fromCell = player.position.MakeClone(),
 				};
 
-				var enemy = (Player) playerManager.items[player.id == 1 ? 2 : 1];
+				var enemy = (Player) playerManager.items[MagicNumbers.GetOpponentPlayerId(player.id)];
 				if (enemy.position == gameCmd.targetCell)
 				{
 					enemy.health--;
@@ -244,10 +244,10 @@ namespace Games.Duel.Sim
 				eventMessenger.Raise(_eventBuilder.CreatePlayerTurnFinishedEvent());
 				NextStep();
 			}
-			else if (command.type == 3)
+			else if (command.type == (byte) GameCommandType.Surrender)
 			{
 				player.endTurn = true;
-				var winnerPlayerId = currentPlayerTurn.id == 1 ? 2 : 1;
+				var winnerPlayerId = MagicNumbers.GetOpponentPlayerId(currentPlayerTurn.id);
 				var result = (GameResult) battleResult;
 				result.winnerPlayerId = winnerPlayerId;
 				Finish();

@@ -1,4 +1,5 @@
 using Framework.Common;
+using Framework.GameCore;
 using Framework.GameCore.Data;
 using Games.Common.Sim;
 
@@ -17,7 +18,7 @@ namespace Games.Duel.Sim
 		public Player(int id, GameSimulation simulation) : base(id)
 		{
 			_simulation = simulation;
-			_simulation.eventMessenger.AddListener(4, OnRoundFinishedEvent);
+			_simulation.eventMessenger.AddListener((int) BaseGameEventType.RoundFinished, OnRoundFinishedEvent);
 		}
 
 		private void OnRoundFinishedEvent(IEvent gameEvent)
@@ -57,7 +58,7 @@ namespace Games.Duel.Sim
 			if (isDisposed)
 				return;
 
-			_simulation.eventMessenger.RemoveListener(4, OnRoundFinishedEvent);
+			_simulation.eventMessenger.RemoveListener((int) BaseGameEventType.RoundFinished, OnRoundFinishedEvent);
 			_simulation = null;
 
 			base.Dispose();

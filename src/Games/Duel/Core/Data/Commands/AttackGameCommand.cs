@@ -13,7 +13,7 @@ namespace Games.Duel.Core.Data.Commands
 
         public AttackGameCommand() { }
 
-        public override byte type { get { return 2; } }
+        public override byte type { get { return (byte) GameCommandType.Attack; } }
 
 		public override ProtoOperationRequest MakeClone()
 		{

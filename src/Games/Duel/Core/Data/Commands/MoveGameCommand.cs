@@ -13,7 +13,7 @@ namespace Games.Duel.Core.Data.Commands
 
         public MoveGameCommand() { }
 
-        public override byte type { get { return 1; } }
+        public override byte type { get { return (byte) GameCommandType.Move; } }
 
 		public override ProtoOperationRequest MakeClone()
 		{

@@ -10,7 +10,7 @@ namespace Games.Duel.Core.Data.Commands
     {
         public SurrenderGameCommand() { }
 
-        public override byte type { get { return 3; } }
+        public override byte type { get { return (byte) GameCommandType.Surrender; } }
 
         public override ProtoOperationRequest MakeClone()
         {
