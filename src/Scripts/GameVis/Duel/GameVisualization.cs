@@ -13,6 +13,7 @@ using GameVis.Duel.Actions;
 using GameVis.Duel.UI;
 using GameVis.Duel.UI.Windows;
 using Games.Common.Data.Events;
+using Games.Duel.Core;
 using Games.Duel.Core.Data;
 using Games.Duel.Core.Data.Actions;
 using UnityEngine;
@@ -176,7 +177,7 @@ namespace GameVis.Duel
                 foreach (var playerData in data.playerList.Values)
                 {
                     Debug.Log(playerData.id + " " + playerData.userId + " " + playerData.userName);
-                    var healthUI = playerData.id == 1
+                    var healthUI = playerData.id == MagicNumbers.leftPlayerId
                         ? battleScreen.playerAHealth
                         : battleScreen.playerBHealth;
                     playerViewManager.CreatePlayer(playerData, this, healthUI);
@@ -195,8 +196,8 @@ namespace GameVis.Duel
                 }
             }
             
-            battleScreen.playerAName.text = playerViewManager.GetPlayer(1).userName;
-            battleScreen.playerBName.text = playerViewManager.GetPlayer(2).userName;
+            battleScreen.playerAName.text = playerViewManager.GetPlayer(MagicNumbers.leftPlayerId).userName;
+            battleScreen.playerBName.text = playerViewManager.GetPlayer(MagicNumbers.rightPlayerId).userName;
             battleScreen.roundNumText.text = "Round " + data.roundNum;
 
             mapView.SetDefaultHighlightMode();

@@ -35,10 +35,10 @@ namespace GameVis.Duel
             {
                 var cellGameObject = field.Find(i.ToString()).gameObject;
                 var cellView = cellGameObject.AddComponent<CellView>();
-                cellView.Initialize(cellId: i, playerId: 1);
+                cellView.Initialize(cellId: i, playerId: MagicNumbers.leftPlayerId);
                 viewList.Add(cellView);
             }
-            playerCells.Add(1, viewList);
+            playerCells.Add(MagicNumbers.leftPlayerId, viewList);
 
             viewList = new List<CellView>();
             field = _battlefieldGO.transform.Find("FieldB");
@@ -46,10 +46,10 @@ namespace GameVis.Duel
             {
                 var cellGameObject = field.Find(i.ToString()).gameObject;
                 var cellView = cellGameObject.AddComponent<CellView>();
-                cellView.Initialize(cellId: i, playerId: 2);
+                cellView.Initialize(cellId: i, playerId: MagicNumbers.rightPlayerId);
                 viewList.Add(cellView);
             }
-            playerCells.Add(2, viewList);
+            playerCells.Add(MagicNumbers.rightPlayerId, viewList);
 
             return true;
         }

@@ -40,7 +40,7 @@ namespace GameVis.Duel
 
             _gameVisualization = gameVisualization;
             this.healthUI = healthUI;
-            healthUI.Init(3);
+            healthUI.Init(MagicNumbers.maxPlayerHealth);
             healthUI.SetHealth(health);
 
             var avatarPrefab = Resources.Load<GameObject>("Heroes/Units/Prefabs/Archer");
@@ -48,7 +48,7 @@ namespace GameVis.Duel
             avatarTransform = avatarGO.transform;
             avatarAnimator = avatarTransform.GetChild(0).GetComponent<Animator>();
             avatarTransform.position = _gameVisualization.mapView.GetCellAt(id, position).transform.position;
-            avatarTransform.rotation = id == 1
+            avatarTransform.rotation = id == MagicNumbers.leftPlayerId
                 ? Quaternion.Euler(0, 90, 0)
                 : Quaternion.Euler(0, 270, 0);
         }

@@ -73,7 +73,7 @@ namespace GameVis.Duel.Actions
 			{
 				_bolt = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Duel/Bolt"));
 				_bolt.transform.position = from;
-				if(_attackActionData.playerId == 2)
+				if(_attackActionData.playerId == Games.Duel.Core.MagicNumbers.rightPlayerId)
 					_bolt.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
 			}
 			if (_bolt != null && _time >= _boltEndTime)

@@ -1,6 +1,7 @@
 using System;
 using ClientFramework;
 using ClientFramework.UI.Screens;
+using Games.Duel.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -68,10 +69,10 @@ namespace GameVis.Duel.UI
 
         public void SetCurrentPlayerTurn(int playerId, bool activePhase)
         {
-            playerAHighlight.enabled = playerId == 1;
-            playerAState.text = activePhase && playerId == 1 ? "Ходит" : "Ждет";
-            playerBHighlight.enabled = playerId == 2;
-            playerBState.text = activePhase && playerId == 2 ? "Ходит" : "Ждет";
+            playerAHighlight.enabled = playerId == MagicNumbers.leftPlayerId;
+            playerAState.text = activePhase && playerId == MagicNumbers.leftPlayerId ? "Ходит" : "Ждет";
+            playerBHighlight.enabled = playerId == MagicNumbers.rightPlayerId;
+            playerBState.text = activePhase && playerId == MagicNumbers.rightPlayerId ? "Ходит" : "Ждет";
         }
 
         public override void Dispose()
