@@ -19,9 +19,9 @@ namespace GameVis.Duel
             TimeSpan time = TimeSpan.FromSeconds(totalSeconds);
 
             int days = (int)Math.Floor(time.TotalDays);
-            int hours = (int)Math.Floor((double)time.Hours);
-            int minutes = (int)Math.Floor((double)time.Minutes);
-            int seconds = (int)Math.Floor((double)time.Seconds);
+            int hours = time.Hours;
+            int minutes = time.Minutes;
+            int seconds = time.Seconds;
 
             string timeString = string.Empty;
             if (totalSeconds == 0)

@@ -37,8 +37,7 @@ namespace Games.Duel.Sim
 				throw new Exception("players: " + battleDescription.players.Count);
 			}
 
-			var gameResult = new GameResult();
-			battleResult = gameResult;
+			battleResult = new GameResult();
 
 			var i = 1;
 			foreach (var playerDescription in battleDescription.players.Values)
@@ -115,9 +114,8 @@ namespace Games.Duel.Sim
 					playerWithTurn.timeoutSkippedTurns++;
 					if (playerWithTurn.timeoutSkippedTurns >= MagicNumbers.maxTimeoutSkipTurns)
 					{
-						var winnerPlayerId = MagicNumbers.GetOpponentPlayerId(currentPlayerTurn.id);
 						var result = (GameResult) battleResult;
-						result.winnerPlayerId = winnerPlayerId;
+						result.winnerPlayerId = MagicNumbers.GetOpponentPlayerId(currentPlayerTurn.id);
 						Finish();
 						return ;
 					}
@@ -133,16 +131,16 @@ namespace Games.Duel.Sim
 			if (playerManager.items[MagicNumbers.leftPlayerId].IsDefeated())
 			{
 
-				var result2 = (GameResult) battleResult;
-				result2.winnerPlayerId = MagicNumbers.rightPlayerId;
+				var result = (GameResult) battleResult;
+				result.winnerPlayerId = MagicNumbers.rightPlayerId;
 				Finish();
 				return true;
 			}
 
 			if (playerManager.items[MagicNumbers.rightPlayerId].IsDefeated())
 			{
-				var result1 = (GameResult) battleResult;
-				result1.winnerPlayerId = MagicNumbers.leftPlayerId;
+				var result = (GameResult) battleResult;
+				result.winnerPlayerId = MagicNumbers.leftPlayerId;
 				Finish();
 				return true;
 			}
@@ -247,9 +245,8 @@ namespace Games.Duel.Sim
 			else if (command.type == (byte) GameCommandType.Surrender)
 			{
 				player.endTurn = true;
-				var winnerPlayerId = MagicNumbers.GetOpponentPlayerId(currentPlayerTurn.id);
 				var result = (GameResult) battleResult;
-				result.winnerPlayerId = winnerPlayerId;
+				result.winnerPlayerId = MagicNumbers.GetOpponentPlayerId(currentPlayerTurn.id);
 				Finish();
 			}
 			else

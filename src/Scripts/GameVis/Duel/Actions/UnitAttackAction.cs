@@ -71,7 +71,7 @@ namespace GameVis.Duel.Actions
 
 			if (_bolt == null && _time >= _boltStartTime && _time < _boltEndTime)
 			{
-				_bolt = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Duel/Bolt"));
+				_bolt = GameObject.Instantiate(Resources.Load<GameObject>("Duel/Bolt"));
 				_bolt.transform.position = from;
 				if(_attackActionData.playerId == Games.Duel.Core.MagicNumbers.rightPlayerId)
 					_bolt.transform.rotation = Quaternion.Euler(0f, 0f, 180f);

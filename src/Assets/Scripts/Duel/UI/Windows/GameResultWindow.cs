@@ -34,9 +34,8 @@ namespace GameVis.Duel.UI.Windows
         private void Init(GameResult gameResult, GameVisualization gameVisualization, Action onOk)
         {
             PlayerView playerView = gameVisualization.playerViewManager.GetPlayer(gameResult.winnerPlayerId);
-            string desc = playerView.userName + " win";
             _captionText.text = "Битва завершена";
-            _descriptionText.text = desc;
+            _descriptionText.text = playerView.userName + " win";
             _onOk = onOk;
         }
 
