@@ -124,15 +124,15 @@ namespace GameVis.Duel
         {
             if (state == VisState.PlayerTurn)
             {
-                var secondsLeft = (float) (DateTime.Now - turnStartTime).TotalSeconds;
-                battleScreen.timerText.text = VisUtils.FormatTime((int) secondsLeft);
+                var secondsElapsed = (float) (DateTime.Now - turnStartTime).TotalSeconds;
+                battleScreen.timerText.text = VisUtils.FormatTime((int) secondsElapsed);
                 if (appPlayerController.gameObject.activeSelf && _rules.turnTimeLimit > 0)
                 {
                     battleScreen.playerTurnTimeProgressBar.fillAmount =
-                        (_rules.turnTimeLimit - secondsLeft) /
+                        (_rules.turnTimeLimit - secondsElapsed) /
                         _rules.turnTimeLimit;
                 }
-                if (_rules.turnTimeLimit > 0 && _rules.turnTimeLimit - secondsLeft <= 0 &&
+                if (_rules.turnTimeLimit > 0 && _rules.turnTimeLimit - secondsElapsed <= 0 &&
                     appPlayerController.gameObject.activeSelf)
                 {
                     Debug.LogWarning("EndTurn");

@@ -15,16 +15,16 @@ namespace Games.Duel.Core.Data
 
         public override PlayerTurnResultBase MakeClone()
         {
-            var descr = new PlayerTurnResult();
+            var clone = new PlayerTurnResult();
 
-            descr.actionList = new List<GameActionData>(this.actionList.Count);
+            clone.actionList = new List<GameActionData>(this.actionList.Count);
 
             foreach (var obj in this.actionList)
             {
-                descr.actionList.Add(obj.MakeClone());
+                clone.actionList.Add(obj.MakeClone());
             }
 
-            return descr;
+            return clone;
         }
     }
 }

@@ -33,32 +33,32 @@ namespace GameVis.Duel.UI
         {
             if (!base.Initialize()) return false;
 
-            var playerAPanel = rectTransform.FindChild("PlayerAName");
-            playerAName = playerAPanel.GetComponent<Text>();
-            playerAHighlight = playerAPanel.GetComponent<Outline>();
-            playerAPanel = rectTransform.FindChild("PlayerAState");
-            playerAState = playerAPanel.GetComponent<Text>();
+            var panel = rectTransform.FindChild("PlayerAName");
+            playerAName = panel.GetComponent<Text>();
+            playerAHighlight = panel.GetComponent<Outline>();
+            panel = rectTransform.FindChild("PlayerAState");
+            playerAState = panel.GetComponent<Text>();
 
-            playerAPanel = rectTransform.FindChild("PlayerAHealthPanel");
-            playerAHealth = playerAPanel.gameObject.AddComponent<Assets.Scripts.GameVis.Duel.UI.PlayerHealthUI>();
+            panel = rectTransform.FindChild("PlayerAHealthPanel");
+            playerAHealth = panel.gameObject.AddComponent<Assets.Scripts.GameVis.Duel.UI.PlayerHealthUI>();
 
-            playerAPanel = rectTransform.FindChild("PlayerBName");
-            playerBName = playerAPanel.GetComponent<Text>();
-            playerBHighlight = playerAPanel.GetComponent<Outline>();
-            playerAPanel = rectTransform.FindChild("PlayerBState");
-            playerBState = playerAPanel.GetComponent<Text>();
+            panel = rectTransform.FindChild("PlayerBName");
+            playerBName = panel.GetComponent<Text>();
+            playerBHighlight = panel.GetComponent<Outline>();
+            panel = rectTransform.FindChild("PlayerBState");
+            playerBState = panel.GetComponent<Text>();
             
-            playerAPanel = rectTransform.FindChild("PlayerBHealthPanel");
-            playerBHealth = playerAPanel.gameObject.AddComponent<Assets.Scripts.GameVis.Duel.UI.PlayerHealthUI>();
+            panel = rectTransform.FindChild("PlayerBHealthPanel");
+            playerBHealth = panel.gameObject.AddComponent<Assets.Scripts.GameVis.Duel.UI.PlayerHealthUI>();
 
-            playerAPanel = rectTransform.FindChild("BattleState");
-            battleStateText = playerAPanel.GetComponent<Text>();
+            panel = rectTransform.FindChild("BattleState");
+            battleStateText = panel.GetComponent<Text>();
 
-            playerAPanel = rectTransform.FindChild("RoundNum");
-            roundNumText = playerAPanel.GetComponent<Text>();
+            panel = rectTransform.FindChild("RoundNum");
+            roundNumText = panel.GetComponent<Text>();
             
-            playerAPanel = rectTransform.FindChild("SurrenderButton");
-            surrenderButton = playerAPanel.GetComponent<Button>();
+            panel = rectTransform.FindChild("SurrenderButton");
+            surrenderButton = panel.GetComponent<Button>();
 
             timerText = rectTransform.Find("TimerText").GetComponent<Text>();
             playerTurnTimerGO = rectTransform.Find("TurnTimePanel").gameObject;
