@@ -13,6 +13,7 @@ using GameVis.Duel.Actions;
 using GameVis.Duel.UI;
 using GameVis.Duel.UI.Windows;
 using Games.Common.Data.Events;
+using Games.Duel.Core;
 using Games.Duel.Core.Data;
 using Games.Duel.Core.Data.Actions;
 using UnityEngine;
@@ -123,15 +124,15 @@ namespace GameVis.Duel
         {
             if (state == VisState.PlayerTurn)
             {
-                var secondsLeft = (float) (DateTime.Now - turnStartTime).TotalSeconds;
-                battleScreen.timerText.text = VisUtils.FormatTime((int) secondsLeft);
+                var secondsElapsed = (float) (DateTime.Now - turnStartTime).TotalSeconds;
+                battleScreen.timerText.text = VisUtils.FormatTime((int) secondsElapsed);
                 if (appPlayerController.gameObject.activeSelf && _rules.turnTimeLimit > 0)
                 {
                     battleScreen.playerTurnTimeProgressBar.fillAmount =
-                        (_rules.turnTimeLimit - secondsLeft) /
+                        (_rules.turnTimeLimit - secondsElapsed) /
                         _rules.turnTimeLimit;
                 }
-                if (_rules.turnTimeLimit > 0 && _rules.turnTimeLimit - secondsLeft <= 0 &&
+                if (_rules.turnTimeLimit > 0 && _rules.turnTimeLimit - secondsElapsed <= 0 &&
                     appPlayerController.gameObject.activeSelf)
                 {
                     Debug.LogWarning("EndTurn");
@@ -176,7 +177,7 @@ namespace GameVis.Duel
                 foreach (var playerData in data.playerList.Values)
                 {
                     Debug.Log(playerData.id + " " + playerData.userId + " " + playerData.userName);
-                    var healthUI = playerData.id == 1
+                    var healthUI = playerData.id == MagicNumbers.leftPlayerId
                         ? battleScreen.playerAHealth
                         : battleScreen.playerBHealth;
                     playerViewManager.CreatePlayer(playerData, this, healthUI);
@@ -195,8 +196,8 @@ namespace GameVis.Duel
                 }
             }
             
-            battleScreen.playerAName.text = playerViewManager.GetPlayer(1).userName;
-            battleScreen.playerBName.text = playerViewManager.GetPlayer(2).userName;
+            battleScreen.playerAName.text = playerViewManager.GetPlayer(MagicNumbers.leftPlayerId).userName;
+            battleScreen.playerBName.text = playerViewManager.GetPlayer(MagicNumbers.rightPlayerId).userName;
             battleScreen.roundNumText.text = "Round " + data.roundNum;
 
             mapView.SetDefaultHighlightMode();

@@ -37,8 +37,7 @@ namespace Games.Duel.Sim
 				throw new Exception("players: " + battleDescription.players.Count);
 			}
 
-			var gameResult = new GameResult();
-			battleResult = gameResult;
+			battleResult = new GameResult();
 
 			var i = 1;
 			foreach (var playerDescription in battleDescription.players.Values)
@@ -51,8 +50,8 @@ namespace Games.Duel.Sim
 				var player = new Player(i, this);
 				player.userId = playerDescription.userId;
 				player.userName = playerDescription.userName;
-				player.health = 3;
-				player.position = new CellPoint(RandomUtils.SharedRandom.Next(3), RandomUtils.SharedRandom.Next(3));
+				player.health = MagicNumbers.maxPlayerHealth;
+				player.position = new CellPoint(RandomUtils.SharedRandom.Next(MagicNumbers.cellXCount), RandomUtils.SharedRandom.Next(MagicNumbers.cellZCount));
 				playerManager.items.Add(player.id, player);
 
 				if (playerDescription.type == PlayerType.AI)
@@ -113,11 +112,10 @@ namespace Games.Duel.Sim
 					var playerWithTurn = (Player) currentPlayerTurn;
 					playerWithTurn.endTurn = true;
 					playerWithTurn.timeoutSkippedTurns++;
-					if (playerWithTurn.timeoutSkippedTurns >= 3)
+					if (playerWithTurn.timeoutSkippedTurns >= MagicNumbers.maxTimeoutSkipTurns)
 					{
-						var winnerPlayerId = currentPlayerTurn.id == 1 ? 2 : 1;
 						var result = (GameResult) battleResult;
-						result.winnerPlayerId = winnerPlayerId;
+						result.winnerPlayerId = MagicNumbers.GetOpponentPlayerId(currentPlayerTurn.id);
 						Finish();
 						return ;
 					}
@@ -130,19 +128,19 @@ namespace Games.Duel.Sim
 
 		protected override bool CheckForEndBattle()
 		{
-			if (playerManager.items[1].IsDefeated())
+			if (playerManager.items[MagicNumbers.leftPlayerId].IsDefeated())
 			{
 
-				var result2 = (GameResult) battleResult;
-				result2.winnerPlayerId = 2;
+				var result = (GameResult) battleResult;
+				result.winnerPlayerId = MagicNumbers.rightPlayerId;
 				Finish();
 				return true;
 			}
 
-			if (playerManager.items[2].IsDefeated())
+			if (playerManager.items[MagicNumbers.rightPlayerId].IsDefeated())
 			{
-				var result1 = (GameResult) battleResult;
-				result1.winnerPlayerId = 1;
+				var result = (GameResult) battleResult;
+				result.winnerPlayerId = MagicNumbers.leftPlayerId;
 				Finish();
 				return true;
 			}
@@ -157,7 +155,7 @@ namespace Games.Duel.Sim
 			actionDataList = new List<GameActionData>();
 
 			var player = currentPlayerTurn as Player;
-			if (command.type == 1)
+			if (command.type == (byte) GameCommandType.Move)
 			{
 				if (!player.isAttacked || player.isMoved)
 				{
@@ -198,7 +196,7 @@ namespace Games.Duel.Sim
 				eventMessenger.Raise(_eventBuilder.CreatePlayerTurnFinishedEvent());
 				NextStep();
 			}
-			else if (command.type == 2)
+			else if (command.type == (byte) GameCommandType.Attack)
 			{
 				if (player.isAttacked)
 				{
@@ -220,7 +218,7 @@ namespace Games.Duel.Sim
 					fromCell = player.position.MakeClone(),
 				};
 
-				var enemy = (Player) playerManager.items[player.id == 1 ? 2 : 1];
+				var enemy = (Player) playerManager.items[MagicNumbers.GetOpponentPlayerId(player.id)];
 				if (enemy.position == gameCmd.targetCell)
 				{
 					enemy.health--;
@@ -244,12 +242,11 @@ namespace Games.Duel.Sim
 				eventMessenger.Raise(_eventBuilder.CreatePlayerTurnFinishedEvent());
 				NextStep();
 			}
-			else if (command.type == 3)
+			else if (command.type == (byte) GameCommandType.Surrender)
 			{
 				player.endTurn = true;
-				var winnerPlayerId = currentPlayerTurn.id == 1 ? 2 : 1;
 				var result = (GameResult) battleResult;
-				result.winnerPlayerId = winnerPlayerId;
+				result.winnerPlayerId = MagicNumbers.GetOpponentPlayerId(currentPlayerTurn.id);
 				Finish();
 			}
 			else
