@@ -10,7 +10,7 @@ namespace Framework.Photon.Events.Common
 	{
 		public RoomMemberAddedEvent()
 		{
-			eventType = 20002;
+			eventType = (int) CommonEventCode.MemberAdded;
 		}
 
 		public override ProtoEvent MakeClone()

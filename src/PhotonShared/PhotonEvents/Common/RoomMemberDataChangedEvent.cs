@@ -10,7 +10,7 @@ namespace Framework.Photon.Events.Common
 	{
 		public RoomMemberDataChangedEvent()
 		{
-			eventType = 20004;
+			eventType = (int) CommonEventCode.MemberDataChanged;
 		}
 
 		public override ProtoEvent MakeClone()

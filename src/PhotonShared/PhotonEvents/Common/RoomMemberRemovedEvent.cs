@@ -10,7 +10,7 @@ namespace Framework.Photon.Events.Common
 	{
 		public RoomMemberRemovedEvent()
 		{
-			eventType = 20003;
+			eventType = (int) CommonEventCode.MemberRemoved;
 		}
 		
 		public override ProtoEvent MakeClone()

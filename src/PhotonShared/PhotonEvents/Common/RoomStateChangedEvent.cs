@@ -10,7 +10,7 @@ namespace Framework.Photon.Events.Common
 	{
 		public RoomStateChangedEvent()
 		{
-			eventType = 20001;
+			eventType = (int) CommonEventCode.RoomStateChanged;
 		}
 
 		public override ProtoEvent MakeClone()

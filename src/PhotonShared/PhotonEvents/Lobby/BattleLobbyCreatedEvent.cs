@@ -8,7 +8,7 @@ namespace Framework.Photon.Events.Lobby
 	{
 		public BattleLobbyCreatedEvent()
 		{
-			eventType = 25001;
+			eventType = (int) LobbyEventCode.BattleCreated;
 		}
 
 		public override ProtoEvent MakeClone()
