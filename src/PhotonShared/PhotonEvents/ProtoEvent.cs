@@ -45,11 +45,9 @@ namespace Framework.Photon
 
 		protected virtual void CopyParametersTo(ProtoEvent targetEvent)
 		{
-			ProtoEvent o = targetEvent;
-
-			o.eventType = eventType;
-			o.roomId = roomId;
-			o.timestamp = timestamp;
+			targetEvent.eventType = eventType;
+			targetEvent.roomId = roomId;
+			targetEvent.timestamp = timestamp;
 		}
 
 		public override string ToString()

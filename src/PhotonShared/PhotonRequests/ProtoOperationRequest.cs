@@ -43,11 +43,9 @@ namespace Framework.Photon
 
 		protected virtual void CopyParametersTo(ProtoOperationRequest target)
 		{
-			ProtoOperationRequest o = target as ProtoOperationRequest;
-
-			o.opCode = opCode;
-			o.roomId = roomId;
-			o.requestId = requestId;
+			target.opCode = opCode;
+			target.roomId = roomId;
+			target.requestId = requestId;
 		}
 
 		public override string ToString()

@@ -55,14 +55,12 @@ namespace Framework.Photon
 
 		protected virtual void CopyParametersTo(ProtoOperationResponse target)
 		{
-			ProtoOperationResponse o = target as ProtoOperationResponse;
+			target.opCode = opCode;
+			target.roomId = roomId;
 
-			o.opCode = opCode;
-			o.roomId = roomId;
-
-			o.requestId = requestId;
-			o.returnCode = returnCode;
-			o.debugMessage = debugMessage;
+			target.requestId = requestId;
+			target.returnCode = returnCode;
+			target.debugMessage = debugMessage;
 		}
 
 		public override string ToString()

@@ -140,8 +140,7 @@ namespace Framework.GameCore.HexLib
         {
             if (Distance(pathMap.startPoint, cellPoint) <= attackRange)
             {
-                var pathCell = ((PathCell)pathMap.GetCell(pathMap.startPoint));
-                return pathCell;
+                return (PathCell)pathMap.GetCell(pathMap.startPoint);
             }
 
             PathCell foundCell = null;

@@ -23,18 +23,16 @@ namespace Framework.Photon.Data.Battle
 		
 		protected virtual void CopyParametersTo(BattleDescriptionBase target)
 		{
-			BattleDescriptionBase o = target as BattleDescriptionBase;
-
-			o.battleName = battleName;
-			o.gameType = gameType;
+			target.battleName = battleName;
+			target.gameType = gameType;
 
 			if(rules != null)
-				o.rules = (BattleRulesBase)rules.MakeClone();
+				target.rules = rules.MakeClone();
 
 			if(players != null) {
-				o.players = new Dictionary<string, PlayerDescriptionBase>();
+				target.players = new Dictionary<string, PlayerDescriptionBase>();
 				foreach(string userId in players.Keys)
-					o.players[userId] = (PlayerDescriptionBase)players[userId].MakeClone();
+					target.players[userId] = players[userId].MakeClone();
 			}
 		}
 

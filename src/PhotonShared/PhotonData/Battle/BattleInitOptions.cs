@@ -16,7 +16,7 @@ namespace Framework.Photon.Data.Battle
 			BattleInitOptions options = new BattleInitOptions()
 										{
 											gameType = gameType,
-											battleDescription = battleDescription != null ? (BattleDescriptionBase)battleDescription.MakeClone() : null
+											battleDescription = battleDescription != null ? battleDescription.MakeClone() : null
 										};
 
 			return options;

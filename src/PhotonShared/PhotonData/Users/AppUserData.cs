@@ -23,10 +23,8 @@ namespace Framework.Photon.Data.Users
 		
 		protected virtual void CopyParametersTo(AppUserData target)
 		{
-			AppUserData o = target as AppUserData;
-
-			o.id = id;
-			o.resources = (resources != null) ? new Dictionary<string, int>(resources) : null;
+			target.id = id;
+			target.resources = (resources != null) ? new Dictionary<string, int>(resources) : null;
 		}
 
 		public override string ToString()
