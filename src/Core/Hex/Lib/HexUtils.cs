@@ -102,12 +102,12 @@ namespace Framework.GameCore.HexLib
                     foreach (HexDirection direction in Enum.GetValues(typeof (HexDirection)))
                     {
                         var cell = pathMap.GetCell(point);
-                        var neightbour = (PathCell)cell.allNeighbours[(byte) direction];
-                        if (neightbour == null || neightbour.distance >= 0 || !neightbour.isFree)
+                        var neighbour = (PathCell)cell.allNeighbours[(byte) direction];
+                        if (neighbour == null || neighbour.distance >= 0 || !neighbour.isFree)
                             continue;
 
-                        neightbour.distance = i;
-                        nextLevel.Add(neightbour.GetCellPoint());
+                        neighbour.distance = i;
+                        nextLevel.Add(neighbour.GetCellPoint());
                     }
                 }
 

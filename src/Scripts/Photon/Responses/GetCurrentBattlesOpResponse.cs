@@ -35,46 +35,46 @@ namespace Framework.Photon.Responses
 			if (battleLobbyDict != null)
 			{
 				realTarget.battleLobbyDict = new Dictionary<string, ShortBattleLobbyData>();
-				foreach(var q in battleLobbyDict.Keys)
+				foreach(var battleId in battleLobbyDict.Keys)
 				{
-					realTarget.battleLobbyDict[q] = battleLobbyDict[q].MakeClone();
+					realTarget.battleLobbyDict[battleId] = battleLobbyDict[battleId].MakeClone();
 				}
 			}
 			if(userLobbyMemberDict != null)
 			{
 				realTarget.userLobbyMemberDict = new Dictionary<string, RoomMemberData>();
-				foreach(var q in userLobbyMemberDict.Keys)
+				foreach(var battleId in userLobbyMemberDict.Keys)
 				{
-					realTarget.userLobbyMemberDict[q] = userLobbyMemberDict[q].MakeClone();
+					realTarget.userLobbyMemberDict[battleId] = userLobbyMemberDict[battleId].MakeClone();
 				}
 			}
 		}
 
 		public override string ToString()
 		{
-			var sb = "{ ";
+			var battlesText = "{ ";
 			if(battleLobbyDict != null)
 			{
-				foreach(var q in battleLobbyDict.Values)
+				foreach(var battle in battleLobbyDict.Values)
 				{
-					sb += q.ToString();
+					battlesText += battle.ToString();
 				}
 			}
-			sb += " }";
+			battlesText += " }";
 
-			var b = "{ ";
+			var membersText = "{ ";
 			if (userLobbyMemberDict != null)
 			{
-				foreach(var q in userLobbyMemberDict.Keys)
+				foreach(var battleId in userLobbyMemberDict.Keys)
 				{
-					b += q + "=>" + userLobbyMemberDict[q].ToString() + " ";
+					membersText += battleId + "=>" + userLobbyMemberDict[battleId].ToString() + " ";
 				}
 			}
-			b += "}";
+			membersText += "}";
 
 			return String.Format(
 				"[GetCurrentBattlesOpResponse opCode={0}, roomId={1}, requestId={2}, returnCode={3}, battleLobbyDict={4} userLobbyMemberDict={5}]",
-				opCode, roomId, requestId, returnCode, sb, b);
+				opCode, roomId, requestId, returnCode, battlesText, membersText);
 		}
 	}
 }
