@@ -91,7 +91,6 @@ namespace Framework.GameCore.HexLib
 			CellPoint prevPoint = startPoint;
 			List<HexPositionData> resultPath = new List<HexPositionData>(reversedPath.Count);
 			
-			string debugString = string.Empty;
 			HexDirection direction = HexDirection.E;
 			
 			foreach(CellPoint nextPoint in reversedPath) {
@@ -100,14 +99,11 @@ namespace Framework.GameCore.HexLib
 
 				resultPath.Add(posData);
 				prevPoint = nextPoint;
-
-				debugString += posData.ToString();
 			}
 			
 			// В конечной точке добавляется ещё одна позиция с последним направлением.
 			HexPositionData endPosData = new HexPositionData(prevPoint, direction);
 			resultPath.Add(endPosData);
-			debugString += endPosData.ToString();
 			
 			return resultPath;
 		}
