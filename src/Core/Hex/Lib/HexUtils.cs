@@ -102,12 +102,12 @@ namespace Framework.GameCore.HexLib
                     foreach (HexDirection direction in Enum.GetValues(typeof (HexDirection)))
                     {
                         var cell = pathMap.GetCell(point);
-                        var neightbour = (PathCell)cell.allNeighbours[(byte) direction];
-                        if (neightbour == null || neightbour.distance >= 0 || !neightbour.isFree)
+                        var neighbour = (PathCell)cell.allNeighbours[(byte) direction];
+                        if (neighbour == null || neighbour.distance >= 0 || !neighbour.isFree)
                             continue;
 
-                        neightbour.distance = i;
-                        nextLevel.Add(neightbour.GetCellPoint());
+                        neighbour.distance = i;
+                        nextLevel.Add(neighbour.GetCellPoint());
                     }
                 }
 
@@ -140,8 +140,7 @@ namespace Framework.GameCore.HexLib
         {
             if (Distance(pathMap.startPoint, cellPoint) <= attackRange)
             {
-                var pathCell = ((PathCell)pathMap.GetCell(pathMap.startPoint));
-                return pathCell;
+                return (PathCell)pathMap.GetCell(pathMap.startPoint);
             }
 
             PathCell foundCell = null;
