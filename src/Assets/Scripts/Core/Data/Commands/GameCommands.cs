@@ -8,7 +8,7 @@ namespace Games.Heroes.Core.Data.Commands
 	[ProtoContract]
 	public class EndTurnGameCommand : GameCommandBase
 	{
-		public override byte type { get { return 4;} }
+		public override byte type { get { return (byte) GameCommandType.EndTurn;} }
 
 		public override ProtoOperationRequest MakeClone()
 		{
@@ -21,7 +21,7 @@ namespace Games.Heroes.Core.Data.Commands
 	[ProtoContract]
 	public class PlaceUnitGameCommand : GameCommandBase
 	{
-		public override byte type { get { return 1;} }
+		public override byte type { get { return (byte) GameCommandType.PlaceUnit;} }
 
 		[ProtoMember(1)]
 		public int pocketUnitId;
@@ -48,7 +48,7 @@ namespace Games.Heroes.Core.Data.Commands
 	[ProtoContract]
 	public class SurrenderGameCommand : GameCommandBase
 	{
-		public override byte type { get { return 5; }}
+		public override byte type { get { return (byte) GameCommandType.Surrender; }}
 
 		public override ProtoOperationRequest MakeClone()
 		{
@@ -61,7 +61,7 @@ namespace Games.Heroes.Core.Data.Commands
 	[ProtoContract]
 	public class UnitDefendGameCommand : GameCommandBase
 	{
-		public override byte type { get { return 3;} }
+		public override byte type { get { return (byte) GameCommandType.UnitDefend;} }
 
 		[ProtoMember(1)]
 		public int unitId;
@@ -84,7 +84,7 @@ namespace Games.Heroes.Core.Data.Commands
 	[ProtoContract]
 	public class UnitTurnGameCommand : GameCommandBase
 	{
-		public override byte type { get { return 2;} }
+		public override byte type { get { return (byte) GameCommandType.UnitTurn;} }
 
 		[ProtoMember(1)]
 		public int unitId;

@@ -70,23 +70,23 @@ namespace GameVis.Heroes.UI
             child = rectTransform.FindChild("SurrenderButton");
             surrenderButton = child.GetComponent<Button>();
 
-            var prT = rectTransform.FindChild("PlayerControlsPanel");
-            playerControlsPanel = prT.gameObject;
+            var playerControlsTransform = rectTransform.FindChild("PlayerControlsPanel");
+            playerControlsPanel = playerControlsTransform.gameObject;
             playerControlsPanel.SetActive(false);
 
-            child = prT.FindChild("CommandButtons/EndTurnButton");
+            child = playerControlsTransform.FindChild("CommandButtons/EndTurnButton");
             endTurnButton = child.GetComponent<Button>();
 
-            child = prT.FindChild("CommandButtons/UnitDefendButton");
+            child = playerControlsTransform.FindChild("CommandButtons/UnitDefendButton");
             unitDefendButton = child.GetComponent<Button>();
 
-            child = prT.FindChild("PlaceQuotePanel");
+            child = playerControlsTransform.FindChild("PlaceQuotePanel");
             placeQuotePanel = child.gameObject;
 
             placeQuoteValueText = child.FindChild("Value").GetComponent<Text>();
             placeQuotePanelBackground = child.GetComponent<Image>();
 
-            var pocketUnitsPanelGO = prT.FindChild("PocketUnitsPanel").gameObject;
+            var pocketUnitsPanelGO = playerControlsTransform.FindChild("PocketUnitsPanel").gameObject;
             pocketUnitsPanel = pocketUnitsPanelGO.AddComponent<PocketUnitsPanel>();
 
             timerText = rectTransform.Find("TimerText").GetComponent<Text>();
