@@ -59,17 +59,17 @@ namespace Framework.GameCore.HexLib
             var x = fromCube.cx + (toCube.cx - fromCube.cx)*1f/dist;
             var y = fromCube.cy + (toCube.cy - fromCube.cy)*1f/dist;
             var z = fromCube.cz + (toCube.cz - fromCube.cz)*1f/dist;
-            var xf = (int)Math.Round(x);
-            var yf = (int)Math.Round(y);
-            var zf = (int)Math.Round(z);
+            var rx = (int)Math.Round(x);
+            var ry = (int)Math.Round(y);
+            var rz = (int)Math.Round(z);
             // The coordinate rounded furthest is the one made up from the other two.
-            if (Math.Abs(xf - x) > Math.Abs(yf - y) && Math.Abs(xf - x) > Math.Abs(zf - z))
-                xf = -(yf + zf);
-            else if (Math.Abs(yf - y) > Math.Abs(zf - z))
-                yf = -(xf + zf);
+            if (Math.Abs(rx - x) > Math.Abs(ry - y) && Math.Abs(rx - x) > Math.Abs(rz - z))
+                rx = -(ry + rz);
+            else if (Math.Abs(ry - y) > Math.Abs(rz - z))
+                ry = -(rx + rz);
             else
-                zf = -(xf + yf);
-            var roundedPoint = new CubePoint(xf, yf, zf);
+                rz = -(rx + ry);
+            var roundedPoint = new CubePoint(rx, ry, rz);
 
             var diff = roundedPoint - fromCube;
             
