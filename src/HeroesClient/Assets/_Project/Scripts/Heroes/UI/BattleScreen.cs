@@ -112,8 +112,7 @@ namespace GameVis.Heroes.UI
             bool cast = Cast(out _, out go, 1 << cellLayer);
             if (cast)
             {
-                var cell = go.GetComponent<CellView>();
-                return cell;
+                return go.GetComponent<CellView>();
             }
             return null;
         }
