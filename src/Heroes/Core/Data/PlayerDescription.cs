@@ -7,7 +7,7 @@ namespace Games.Heroes.Core.Data
     {
         public override Framework.Photon.Data.Battle.PlayerDescriptionBase MakeClone()
         {
-            PlayerDescription sample = new PlayerDescription
+            PlayerDescription clone = new PlayerDescription
             {
                 userId = userId,
                 userName = userName,
@@ -18,14 +18,14 @@ namespace Games.Heroes.Core.Data
 
             if (pocketUnits != null)
             {
-                sample.pocketUnits = new List<PocketUnit>();
+                clone.pocketUnits = new List<PocketUnit>();
                 foreach (PocketUnit pocketUnit in pocketUnits)
                 {
-                    sample.pocketUnits.Add(pocketUnit.MakeClone());
+                    clone.pocketUnits.Add(pocketUnit.MakeClone());
                 }
             }
 
-            return sample;
+            return clone;
         }
         
         [ProtoBuf.ProtoMember(2)]

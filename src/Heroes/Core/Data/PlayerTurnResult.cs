@@ -9,19 +9,19 @@ namespace Games.Heroes.Core.Data
     {
         public override Framework.GameCore.Data.PlayerTurnResultBase MakeClone()
         {
-            PlayerTurnResult sample = new PlayerTurnResult();
+            PlayerTurnResult clone = new PlayerTurnResult();
             if (actionList == null)
             {
-                return sample;
+                return clone;
             }
 
-            sample.actionList = new List<GameActionData>(actionList.Count);
+            clone.actionList = new List<GameActionData>(actionList.Count);
             foreach (GameActionData gameActionData in actionList)
             {
-                sample.actionList.Add(gameActionData.MakeClone());
+                clone.actionList.Add(gameActionData.MakeClone());
             }
 
-            return sample;
+            return clone;
         }
 
         [ProtoBuf.ProtoMember(1)]

@@ -16,9 +16,9 @@ namespace Games.Heroes.Core.Data
 
         public PocketUnit MakeClone()
         {
-            var sample = new PocketUnit(id, unitTypeId);
-            sample.playerId = playerId;
-            return sample;
+            var clone = new PocketUnit(id, unitTypeId);
+            clone.playerId = playerId;
+            return clone;
         }
 
         [ProtoBuf.ProtoMember(1)]

@@ -153,12 +153,12 @@ namespace Games.Heroes.Sim
 
                         if (player.timeoutSkippedTurns >= MagicNumbers.maxTimeoutSkipTurns)
                         {
-                            int winerId = (currentPlayerTurn.id == MagicNumbers.leftPlayerId)
+                            int winnerId = (currentPlayerTurn.id == MagicNumbers.leftPlayerId)
                                 ? MagicNumbers.rightPlayerId
                                 : MagicNumbers.leftPlayerId;
 
                             GameResult result = (GameResult) battleResult;
-                            result.winnerPlayerId = winerId;
+                            result.winnerPlayerId = winnerId;
                             Finish();
                             return;
                         }
@@ -378,10 +378,10 @@ namespace Games.Heroes.Sim
             {
                 player.endTurn = true;
                 
-                int winerId = (currentPlayerTurn.id == MagicNumbers.leftPlayerId) ? MagicNumbers.rightPlayerId : MagicNumbers.leftPlayerId;
+                int winnerId = (currentPlayerTurn.id == MagicNumbers.leftPlayerId) ? MagicNumbers.rightPlayerId : MagicNumbers.leftPlayerId;
                 
                 GameResult result = (GameResult) battleResult;
-                result.winnerPlayerId = winerId;
+                result.winnerPlayerId = winnerId;
                 Finish();
             }
             

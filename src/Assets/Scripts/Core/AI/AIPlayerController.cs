@@ -109,9 +109,9 @@ namespace Games.Heroes.AI
 
 			var movePoints = (int)Math.Floor((double)(myUnitToTurn.unitType.actionPoints - myUnitToTurn.unitType.attackCost) / myUnitToTurn.unitType.moveCost);
 
-			var units = GetUnitsInRadius(pathMap, myUnitToTurn.position.ToCellPoint(), movePoints);
+			var unitCells = GetUnitsInRadius(pathMap, myUnitToTurn.position.ToCellPoint(), movePoints);
 
-			foreach (var cell in units)
+			foreach (var cell in unitCells)
 			{
 				var unitToAttack = _gameSimulation.unitManager.units[cell.unitId];
 

@@ -24,10 +24,10 @@ namespace Games.Heroes.Core.Data
 		protected override void CopyParametersTo(Framework.GameCore.Data.BattleRulesBase target)
 		{
 			base.CopyParametersTo(target);
-			var targetEvent = (BattleRules) target;
-			targetEvent.armyPowerLimit = armyPowerLimit;
-			targetEvent.turnTimeLimit = turnTimeLimit;
-			targetEvent.afkKickDelay = afkKickDelay;
+			var targetRules = (BattleRules) target;
+			targetRules.armyPowerLimit = armyPowerLimit;
+			targetRules.turnTimeLimit = turnTimeLimit;
+			targetRules.afkKickDelay = afkKickDelay;
 		}
 
 		public override string ToString()

@@ -18,8 +18,8 @@ namespace Games.Heroes.Core.Data
 		protected override void CopyParametersTo(Framework.Photon.Data.Battle.BattleDescriptionBase target)
 		{
 			base.CopyParametersTo(target);
-			var targetEvent = (BattleDescription) target;
-			targetEvent.mapId = mapId;
+			var targetDescription = (BattleDescription) target;
+			targetDescription.mapId = mapId;
 		}
 	}
 }

@@ -36,10 +36,10 @@ namespace Games.Heroes.Core.Data.Commands
 			return target;
 		}
 
-		protected override void CopyParametersTo(ProtoOperationRequest targetEvent)
+		protected override void CopyParametersTo(ProtoOperationRequest targetRequest)
 		{
-			base.CopyParametersTo(targetEvent);
-			var target = (PlaceUnitGameCommand) targetEvent;
+			base.CopyParametersTo(targetRequest);
+			var target = (PlaceUnitGameCommand) targetRequest;
 			target.pocketUnitId = pocketUnitId;
 			target.position = position.MakeClone();
 		}
@@ -73,10 +73,10 @@ namespace Games.Heroes.Core.Data.Commands
 			return target;
 		}
 
-		protected override void CopyParametersTo(ProtoOperationRequest targetEvent)
+		protected override void CopyParametersTo(ProtoOperationRequest targetRequest)
 		{
-			base.CopyParametersTo(targetEvent);
-			var target = (UnitDefendGameCommand) targetEvent;
+			base.CopyParametersTo(targetRequest);
+			var target = (UnitDefendGameCommand) targetRequest;
 			target.unitId = unitId;
 		}
 	}
@@ -102,10 +102,10 @@ namespace Games.Heroes.Core.Data.Commands
 			return target;
 		}
 
-		protected override void CopyParametersTo(ProtoOperationRequest targetEvent)
+		protected override void CopyParametersTo(ProtoOperationRequest targetRequest)
 		{
-			base.CopyParametersTo(targetEvent);
-			var targetCmd = (UnitTurnGameCommand)targetEvent;
+			base.CopyParametersTo(targetRequest);
+			var targetCmd = (UnitTurnGameCommand)targetRequest;
 			targetCmd.unitId = unitId;
 			targetCmd.targetUnitId = targetUnitId;
 			if (path == null)

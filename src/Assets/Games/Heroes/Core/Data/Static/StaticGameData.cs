@@ -29,15 +29,15 @@ namespace Games.Heroes.Core.Data.Static
 
         public override StaticGameDataBase MakeClone()
         {
-            StaticGameData sample = new StaticGameData();
+            StaticGameData clone = new StaticGameData();
 
-            sample.unitTypes = new Dictionary<string, UnitType>();
+            clone.unitTypes = new Dictionary<string, UnitType>();
             foreach (var pair in unitTypes)
             {
-                sample.unitTypes.Add(pair.Key, pair.Value.MakeClone());
+                clone.unitTypes.Add(pair.Key, pair.Value.MakeClone());
             }
 
-            return sample;
+            return clone;
         }
 
         //=====================================================================
