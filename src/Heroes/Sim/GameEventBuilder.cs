@@ -26,13 +26,11 @@ namespace Games.Heroes.Sim
                 turnResult.actionList.Add(gameActionData);
             }
 
-            var result = new PlayerTurnFinishedGameEvent
+            return new PlayerTurnFinishedGameEvent
             {
                 playerId = _simulation.currentPlayerTurn.id,
                 turnResult = turnResult
             };
-
-            return result;
         }
     }
 }

@@ -21,8 +21,7 @@ namespace Games.Heroes.Sim
             {
                 for (int x = 0; x < cellXCount; x++)
                 {
-                    var cell = new Cell(x, z);
-                    cells.Add(cell);
+                    cells.Add(new Cell(x, z));
                 }
             }
             

@@ -55,15 +55,13 @@ namespace Games.Heroes.Core.Data
 
 		public PlayerBattleStatisticData MakeClone()
 		{
-			var target = new PlayerBattleStatisticData
+			return new PlayerBattleStatisticData
 			{
 				id = id,
 				damageCaused = damageCaused,
 				damageReceived = damageReceived,
 				healthRestored = healthRestored,
 			};
-
-			return target;
 		}
 	}
 }

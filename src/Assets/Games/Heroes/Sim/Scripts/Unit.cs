@@ -111,7 +111,7 @@ namespace Games.Heroes.Sim
 
         public UnitData CreateData()
         {
-            var data = new UnitData
+            return new UnitData
             {
                 id = id,
                 typeId = unitType.id,
@@ -121,7 +121,6 @@ namespace Games.Heroes.Sim
                 damagePower = damagePower,
                 hasTurned = hasTurned
             };
-            return data;
         }
     }
 }
