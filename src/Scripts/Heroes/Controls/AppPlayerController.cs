@@ -253,10 +253,10 @@ namespace GameVis.Heroes.Controls
 			PlaceUnitGameCommand playerTurnCommand = new PlaceUnitGameCommand
 			{
 				playerId = player.id, 
-				pocketUnitId = pocketUnit.unitId, 
+				pocketUnitId = pocketUnit.pocketUnitId, 
 				position = unitPosition
 			};
-			Debug.Log(DateTime.Now + " PlaceUnitGameCommand " + pocketUnit.unitId);
+			Debug.Log(DateTime.Now + " PlaceUnitGameCommand " + pocketUnit.pocketUnitId);
 			gameVisualization.SendPlayerTurn(playerTurnCommand);
 		}
 

@@ -83,7 +83,7 @@ namespace GameVis.Heroes.Controls
 			_draggingPocketUnit.highlight.SetActive(true);
 
 			GameObject draggingUnitGO = (GameObject) Instantiate(Resources.Load("Heroes/Units/Prefabs/" + _draggingPocketUnit.unitTypeId));
-			draggingUnitGO.name = _draggingPocketUnit.unitTypeId + " " + _draggingPocketUnit.unitId;
+			draggingUnitGO.name = _draggingPocketUnit.unitTypeId + " " + _draggingPocketUnit.pocketUnitId;
 			_draggingUnit = draggingUnitGO.transform;
 			HexDirection direction = _appPlayerController.player.id == MagicNumbers.leftPlayerId ? HexDirection.E : HexDirection.W;
 			_draggingUnit.rotation = VisUtils.HexDirectionToQuaternion(direction);

@@ -292,9 +292,9 @@ namespace GameVis.Heroes
 
             battleScreen.SetCurrentPlayerTurn(gameEvent.playerId, false);
 
-            PlayerTurnResult move_result = gameEvent.turnResult as PlayerTurnResult;
+            PlayerTurnResult turnResult = gameEvent.turnResult as PlayerTurnResult;
 
-            ShowTurn(move_result.actionList);
+            ShowTurn(turnResult.actionList);
         }
 
         void HandlePlayerRoundFinishedEvent(PlayerRoundFinishedGameEvent gameEvent)

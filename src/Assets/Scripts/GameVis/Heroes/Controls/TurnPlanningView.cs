@@ -29,7 +29,7 @@ namespace GameVis.Heroes.Controls
                 HidePath();
             }
             
-            List<Vector3> pathLinePoints = CalculatePathLinePoins(path, _appPlayerController.gameVisualization.mapView);
+            List<Vector3> pathLinePoints = CalculatePathLinePoints(path, _appPlayerController.gameVisualization.mapView);
             Material material = Resources.Load<Material>("Heroes/MoveLine");
 
             _line = new VectorLine(
@@ -54,7 +54,7 @@ namespace GameVis.Heroes.Controls
             }
         }
 
-        List<Vector3> CalculatePathLinePoins(List<HexPositionData> path, MapView map)
+        List<Vector3> CalculatePathLinePoints(List<HexPositionData> path, MapView map)
         {
             Vector3 point = new Vector3();
 

@@ -55,9 +55,9 @@ namespace GameVis.Heroes.Map
                 }
             }
 
-            foreach (var i in cellViews)
+            foreach (var cellView in cellViews)
             {
-                i.Initialize(this);
+                cellView.Initialize(this);
             }
         }
 
@@ -74,27 +74,27 @@ namespace GameVis.Heroes.Map
         {
             Debug.Log("SetDefaultHighlightMode");
             highlightMode = MapHighlightMode.Default;
-            foreach (var i in cellViews)
+            foreach (var cellView in cellViews)
             {
-                UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(i.GetCellPoint());
+                UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(cellView.GetCellPoint());
                 if (unit == null)
                 {
-                    i.highlightMode = CellHighlightMode.Default;
+                    cellView.highlightMode = CellHighlightMode.Default;
                 }
                 else if (unit.playerId == gameVisualization.appPlayerController.player.id)
                 {
                     if (unit.hasTurned)
                     {
-                        i.highlightMode = CellHighlightMode.InactiveAllyUnit;
+                        cellView.highlightMode = CellHighlightMode.InactiveAllyUnit;
                     }
                     else
                     {
-                        i.highlightMode = CellHighlightMode.AllyUnit;
+                        cellView.highlightMode = CellHighlightMode.AllyUnit;
                     }
                 }
                 else
                 {
-                    i.highlightMode = CellHighlightMode.EnemyUnit;
+                    cellView.highlightMode = CellHighlightMode.EnemyUnit;
                 }
             }
         }
@@ -103,9 +103,9 @@ namespace GameVis.Heroes.Map
         {
             Debug.Log("SetAllyUnitTurnHighlightMode " + unitId);
             highlightMode = MapHighlightMode.AllyUnitTurn;
-            foreach (var i in cellViews)
+            foreach (var cellView in cellViews)
             {
-                CellPoint pos = i.GetCellPoint();
+                CellPoint pos = cellView.GetCellPoint();
                 UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(pos);
 
                 PathCell pathCell = (PathCell)pathMap.GetCell(pos);
@@ -114,16 +114,16 @@ namespace GameVis.Heroes.Map
                 {
                     if (pathCell.distance > maxMovesWithAttack)
                     {
-                        i.highlightMode = CellHighlightMode.AvailableToMoveOnly;
+                        cellView.highlightMode = CellHighlightMode.AvailableToMoveOnly;
                     }
                     else
                     {
-                        i.highlightMode = CellHighlightMode.AvailableToMove;
+                        cellView.highlightMode = CellHighlightMode.AvailableToMove;
                     }
                 }
                 else
                 {
-                    i.highlightMode = CellHighlightMode.Default;
+                    cellView.highlightMode = CellHighlightMode.Default;
                 }
 
                 if (unit == null)
@@ -135,15 +135,15 @@ namespace GameVis.Heroes.Map
                 {
                     if (unit.unitId == unitId)
                     {
-                        i.highlightMode = CellHighlightMode.CurrentAllyUnit;
+                        cellView.highlightMode = CellHighlightMode.CurrentAllyUnit;
                     }
                     else if (unit.hasTurned)
                     {
-                        i.highlightMode = CellHighlightMode.InactiveAllyUnit;
+                        cellView.highlightMode = CellHighlightMode.InactiveAllyUnit;
                     }
                     else
                     {
-                        i.highlightMode = CellHighlightMode.AllyUnit;
+                        cellView.highlightMode = CellHighlightMode.AllyUnit;
                     }
                 }
                 else
@@ -151,11 +151,11 @@ namespace GameVis.Heroes.Map
                     PathCell targetCell = HexUtils.FindNearestAvailableCell(pathMap, pos, maxMovesWithAttack, attackRange);
                     if (targetCell != null)
                     {
-                        i.highlightMode = CellHighlightMode.AvailableToAttack;
+                        cellView.highlightMode = CellHighlightMode.AvailableToAttack;
                     }
                     else
                     {
-                        i.highlightMode = CellHighlightMode.EnemyUnit;
+                        cellView.highlightMode = CellHighlightMode.EnemyUnit;
                     }
                 }
             }
@@ -164,25 +164,25 @@ namespace GameVis.Heroes.Map
         public void SetUnitPlacementHighlightMode()
         {
             highlightMode = MapHighlightMode.UnitPlacement;
-            foreach (var i in cellViews)
+            foreach (var cellView in cellViews)
             {
-                UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(i.GetCellPoint());
+                UnitView unit = gameVisualization.unitViewManager.GetUnitViewAt(cellView.GetCellPoint());
 
                 if (unit == null)
                 {
-                    i.highlightMode = CellHighlightMode.Default;
+                    cellView.highlightMode = CellHighlightMode.Default;
                 }
                 else if (unit.playerId != gameVisualization.appPlayerController.player.id)
                 {
-                    i.highlightMode = CellHighlightMode.EnemyUnit;
+                    cellView.highlightMode = CellHighlightMode.EnemyUnit;
                 }
                 else if (unit.hasTurned)
                 {
-                    i.highlightMode = CellHighlightMode.InactiveAllyUnit;
+                    cellView.highlightMode = CellHighlightMode.InactiveAllyUnit;
                 }
                 else
                 {
-                    i.highlightMode = CellHighlightMode.AllyUnit;
+                    cellView.highlightMode = CellHighlightMode.AllyUnit;
                 }
             }
 
@@ -207,9 +207,9 @@ namespace GameVis.Heroes.Map
 
             if (cellViews != null)
             {
-                foreach (var i in cellViews)
+                foreach (var cellView in cellViews)
                 {
-                    i.Dispose();
+                    cellView.Dispose();
                 }
                 cellViews.Clear();
             }

@@ -9,7 +9,7 @@ namespace GameVis.Heroes.UI
 {
     public class PocketUnitItem : PumpBehaviour, IPointerDownHandler
     {
-        public int unitId;
+        public int pocketUnitId;
         public string unitTypeId;
 
         public Text nameLabel;
@@ -24,7 +24,7 @@ namespace GameVis.Heroes.UI
         {
             this.pocketUnitsPanel = pocketUnitsPanel;
 
-            unitId = pocketUnit.id;
+            pocketUnitId = pocketUnit.id;
             unitTypeId = pocketUnit.unitTypeId;
 
             nameLabel = transform.Find("TypeName").GetComponent<Text>();
@@ -42,7 +42,7 @@ namespace GameVis.Heroes.UI
 
         private void UpdateInfo(UnitType unitType)
         {
-            nameLabel.text = unitType.screenName + "\n" + unitId;
+            nameLabel.text = unitType.screenName + "\n" + pocketUnitId;
             damageLabel.text = unitType.damagePower.ToString();
             healthLabel.text = unitType.health.ToString();
         }

@@ -61,11 +61,11 @@ namespace GameVis.Heroes.UI
             item.Dispose();
         }
 
-        private int FindItemIndex(int unitId)
+        private int FindItemIndex(int pocketUnitId)
         {
             for (int i = 0; i < items.Count; i++)
             {
-                if (items[i].unitId == unitId)
+                if (items[i].pocketUnitId == pocketUnitId)
                 {
                     return i;
                 }
