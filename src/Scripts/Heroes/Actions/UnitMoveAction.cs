@@ -58,12 +58,10 @@ namespace GameVis.Heroes.Actions
 			t = Mathf.Clamp01(t + Time.deltaTime * 4);
 			
 			// Interploate position
-			var position = Vector3.Lerp(_startVecPos, _targetVecPos, t);
-			_unitView.transform.position = position;
+			_unitView.transform.position = Vector3.Lerp(_startVecPos, _targetVecPos, t);
 			
 			// Interpolate rotation
-			var rotation = Quaternion.Lerp(_startQuaternion, _targetQuaternion, t);
-			_unitView.transform.rotation = rotation;
+			_unitView.transform.rotation = Quaternion.Lerp(_startQuaternion, _targetQuaternion, t);
 
 			if (t == 1)
 			{

@@ -165,14 +165,13 @@ namespace GameVis.Heroes.Controls
 				path[path.Count - 1].direction = HexUtils.GetDirectionToPoint(path[path.Count - 1].ToCellPoint(), targetAttackCell.GetCellPoint());
 			}
 
-			var turnCommand = new UnitTurnGameCommand
+			return new UnitTurnGameCommand
 			{
 				playerId = player.id,
 				unitId = selectedUnit.unitId,
 				path = path,
 				targetUnitId = enemyUnitId
 			};
-			return turnCommand;
 		}
 
 		public void EndTurn()

@@ -118,8 +118,7 @@ namespace GameVis.Heroes
             playerViewManager.itemContainer = gameGO.transform;
             playerViewManager.gameVisualization = this;
 
-            gameGO = GameObject.Instantiate(Resources.Load<GameObject>("Heroes/SelectionIndicator"));
-            selectionIndicatorGO = gameGO;
+            selectionIndicatorGO = GameObject.Instantiate(Resources.Load<GameObject>("Heroes/SelectionIndicator"));
             selectionIndicatorGO.SetActive(false);
 
             gameGO = new GameObject("AppPlayerController");

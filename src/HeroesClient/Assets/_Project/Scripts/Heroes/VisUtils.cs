@@ -35,13 +35,11 @@ namespace GameVis.Heroes
             int scale = cellScale;
             float xScale = MagicNumbers.cos30*scale;
 
-            var position = new Vector3(
+            return new Vector3(
                 x*xScale + xScale*((z & 1) == 1 ? 0.5f : 1f),
                 0,
                 -z*(scale*0.75f) + scale*0.5f
                 );
-
-            return position;
         }
 
         public static Quaternion HexDirectionToQuaternion(HexDirection direction)
@@ -75,9 +73,9 @@ namespace GameVis.Heroes
         {
             TimeSpan time = TimeSpan.FromSeconds(totalSeconds);
             int days = (int) Math.Floor(time.TotalDays);
-            int hours = (int) Math.Floor((float) time.Hours);
-            int minutes = (int) Math.Floor((float) time.Minutes);
-            int seconds = (int) Math.Floor((float) time.Seconds);
+            int hours = time.Hours;
+            int minutes = time.Minutes;
+            int seconds = time.Seconds;
             string text = string.Empty;
             if (totalSeconds == 0)
             {

@@ -109,8 +109,7 @@ namespace GameVis.Heroes.UI
         {
             RaycastHit _;
             GameObject go;
-            bool cast = Cast(out _, out go, 1 << cellLayer);
-            if (cast)
+            if (Cast(out _, out go, 1 << cellLayer))
             {
                 return go.GetComponent<CellView>();
             }
