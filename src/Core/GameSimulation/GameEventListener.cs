@@ -49,8 +49,7 @@ namespace Framework.GameCore
             if (gameEvent == null)
 				return;
 
-            var gameEventClone = (GameEventBase) gameEvent.MakeClone();
-            _eventList.Enqueue(gameEventClone);
+            _eventList.Enqueue((GameEventBase) gameEvent.MakeClone());
 	        haveEvents = true;
         }
     }

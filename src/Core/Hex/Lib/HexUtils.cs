@@ -23,17 +23,16 @@ namespace Framework.GameCore.HexLib
         
         public static List<IHexCell> FindCellNeighbours(CellPoint cellPoint, IHexMap map)
         {
-            var points = new List<IHexCell>();
+            var neighbours = new List<IHexCell>();
 
             var pointCube = new CubePoint(cellPoint);
             foreach (var shift in cellNeighbourShift)
             {
                 var newPoint = pointCube + shift;                
-                var hexCell = map.GetCell(newPoint.ToCellPoint());
-                points.Add(hexCell);
+                neighbours.Add(map.GetCell(newPoint.ToCellPoint()));
             }
 
-            return points;
+            return neighbours;
         }
 
         public static int Distance(CellPoint point1, CellPoint point2)
@@ -122,11 +121,11 @@ namespace Framework.GameCore.HexLib
                     if (currCell.distance < 0)
                     {
                         var dist = -1;
-                        foreach (var curr in currCell.passableNeighbours)
+                        foreach (var neighbour in currCell.passableNeighbours)
                         {
-                            var pCell = (PathCell) curr;
-                            if (dist < 0 || (pCell.distance >= 0 && pCell.distance < dist))
-                                dist = pCell.distance;
+                            var neighbourCell = (PathCell) neighbour;
+                            if (dist < 0 || (neighbourCell.distance >= 0 && neighbourCell.distance < dist))
+                                dist = neighbourCell.distance;
                         }
                         currCell.nearestNeighbourDistance = dist;
                     }

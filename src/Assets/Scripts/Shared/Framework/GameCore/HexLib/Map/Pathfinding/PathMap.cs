@@ -22,8 +22,7 @@ namespace Framework.GameCore.HexLib
 					CellPoint point = new CellPoint(j, i);
 					IHexCell cell = map.GetCell(point);
 
-					PathCell pathCell = new PathCell(point, cell.isFree);
-					_cells.Add(pathCell);
+					_cells.Add(new PathCell(point, cell.isFree));
 				}
 			}
 
@@ -95,15 +94,12 @@ namespace Framework.GameCore.HexLib
 			
 			foreach(CellPoint nextPoint in reversedPath) {
 				direction = HexUtils.GetDirectionToPoint(prevPoint, nextPoint);
-				HexPositionData posData = new HexPositionData(prevPoint, direction);
-
-				resultPath.Add(posData);
+				resultPath.Add(new HexPositionData(prevPoint, direction));
 				prevPoint = nextPoint;
 			}
 			
 			// В конечной точке добавляется ещё одна позиция с последним направлением.
-			HexPositionData endPosData = new HexPositionData(prevPoint, direction);
-			resultPath.Add(endPosData);
+			resultPath.Add(new HexPositionData(prevPoint, direction));
 			
 			return resultPath;
 		}
