@@ -13,13 +13,11 @@ namespace Framework.Photon.Data.Battle
 
 		public override RoomInitOptions MakeClone()
 		{
-			BattleInitOptions options = new BattleInitOptions()
+			return new BattleInitOptions()
 										{
 											gameType = gameType,
 											battleDescription = battleDescription != null ? battleDescription.MakeClone() : null
 										};
-
-			return options;
 		}
 
 		// -------------------------------------

@@ -13,13 +13,11 @@ namespace Framework.Photon.Data.Battle
 
 		public override RoomInitOptions MakeClone()
 		{
-			LobbyInitOptions options = new LobbyInitOptions()
+			return new LobbyInitOptions()
 									   {
 											gameType = gameType,
 											battleDescription = battleDescription != null ? battleDescription.MakeClone() : null
 										};
-
-			return options;
 		}
 
 		// -------------------------------------

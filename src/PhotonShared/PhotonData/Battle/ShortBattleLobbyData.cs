@@ -11,7 +11,7 @@ namespace Framework.Photon.Data.Battle
 
 		public ShortBattleLobbyData MakeClone()
 		{
-			ShortBattleLobbyData clone = new ShortBattleLobbyData()
+			return new ShortBattleLobbyData()
 											{
 												battleId = battleId,
 
@@ -22,8 +22,6 @@ namespace Framework.Photon.Data.Battle
 
 												battleDescription = (battleDescription != null) ? battleDescription.MakeClone() : null,
 											};
-
-			return clone;
 		}
 		
 		public override string ToString()
