@@ -12,8 +12,8 @@ namespace Framework.Photon.Data.Users
 
 		public override bool Validate(UserAuthData otherAuthData)
 		{
-			CustomUserAuthData o = otherAuthData as CustomUserAuthData;
-			if(o != null && o.sessionKey == sessionKey)
+			CustomUserAuthData other = otherAuthData as CustomUserAuthData;
+			if(other != null && other.sessionKey == sessionKey)
 				return true;
 
 			return false;

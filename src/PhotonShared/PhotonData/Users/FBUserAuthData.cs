@@ -12,9 +12,9 @@ namespace Framework.Photon.Data.Users
 
 		public override bool Validate(UserAuthData otherAuthData)
 		{
-			FBUserAuthData o = otherAuthData as FBUserAuthData;
-			if(o != null) {
-				if(o.accessToken == accessToken)
+			FBUserAuthData other = otherAuthData as FBUserAuthData;
+			if(other != null) {
+				if(other.accessToken == accessToken)
 					return true;
 			}
 

@@ -25,8 +25,8 @@ namespace Framework.Photon.Events.Common
 		{
 			base.CopyParametersTo(targetEvent);
 
-			RoomMemberAddedEvent o = (RoomMemberAddedEvent)targetEvent;
-			o.memberData = memberData.MakeClone();
+			RoomMemberAddedEvent target = (RoomMemberAddedEvent)targetEvent;
+			target.memberData = memberData.MakeClone();
 		}
 
 		public override string ToString()

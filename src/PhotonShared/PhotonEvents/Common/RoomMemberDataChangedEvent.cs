@@ -25,8 +25,8 @@ namespace Framework.Photon.Events.Common
 		{
 			base.CopyParametersTo(targetEvent);
 
-			RoomMemberDataChangedEvent o = (RoomMemberDataChangedEvent)targetEvent;
-			o.memberData = memberData.MakeClone();
+			RoomMemberDataChangedEvent target = (RoomMemberDataChangedEvent)targetEvent;
+			target.memberData = memberData.MakeClone();
 		}
 
 		public override string ToString()

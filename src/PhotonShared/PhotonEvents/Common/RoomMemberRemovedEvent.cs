@@ -25,8 +25,8 @@ namespace Framework.Photon.Events.Common
 		{
 			base.CopyParametersTo(targetEvent);
 			
-			RoomMemberRemovedEvent o = (RoomMemberRemovedEvent)targetEvent;
-			o.userId = userId;
+			RoomMemberRemovedEvent target = (RoomMemberRemovedEvent)targetEvent;
+			target.userId = userId;
 		}
 		
 		public override string ToString()

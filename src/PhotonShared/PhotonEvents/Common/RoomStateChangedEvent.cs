@@ -25,8 +25,8 @@ namespace Framework.Photon.Events.Common
 		{
 			base.CopyParametersTo(targetEvent);
 
-			RoomStateChangedEvent o = (RoomStateChangedEvent)targetEvent;
-			o.roomState = roomState;
+			RoomStateChangedEvent target = (RoomStateChangedEvent)targetEvent;
+			target.roomState = roomState;
 		}
 
 		public override string ToString()

@@ -23,8 +23,8 @@ namespace Framework.Photon.Events.Lobby
 		{
 			base.CopyParametersTo(targetEvent);
 
-			BattleLobbyCreatedEvent o = (BattleLobbyCreatedEvent)targetEvent;
-			o.lobbyRoomId = lobbyRoomId;
+			BattleLobbyCreatedEvent target = (BattleLobbyCreatedEvent)targetEvent;
+			target.lobbyRoomId = lobbyRoomId;
 		}
 		
 		public override string ToString()
