@@ -11,7 +11,7 @@ namespace Framework.Photon
 		{
 		}
 
-		// IOpRequest impl.
+		// Fields of every request.
 
 		[ProtoMember(1)]
 		public byte opCode {

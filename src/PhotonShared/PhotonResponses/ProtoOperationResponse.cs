@@ -11,7 +11,7 @@ namespace Framework.Photon
 		{
 		}
 
-		// IOpResponse impl.
+		// Fields of every response.
 
 		[ProtoMember(1)]
 		public byte opCode {
