@@ -45,7 +45,7 @@ namespace Hop.Tests
             Assert.Equal(hit, attack.damage);
             Assert.Equal(new CellPoint(x, z), attack.targetCell);
             Assert.Equal(new CellPoint(0, 0), attack.fromCell);
-            Assert.True(Duel.Player(sim, 1).isAttacked);
+            Assert.True(Duel.Player(sim, 1).hasAttacked);
             Assert.Equal(1, sim.currentPlayerTurn.id);
             Assert.Equal(GameState.WaitCommands, sim.state);
         }
@@ -75,7 +75,7 @@ namespace Hop.Tests
             {
                 Assert.ThrowsAny<Exception>(() => sim.Update());
                 Assert.Equal(new CellPoint(0, 0), Duel.Player(sim, 1).position);
-                Assert.False(Duel.Player(sim, 1).isMoved);
+                Assert.False(Duel.Player(sim, 1).hasMoved);
             }
         }
 

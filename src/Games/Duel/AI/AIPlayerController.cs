@@ -65,7 +65,7 @@ namespace Games.Duel.AI
             var player = _gameSimulation.currentPlayerTurn as Player;
             var rnd = new System.Random();
 
-            if (false == player.isAttacked)
+            if (false == player.hasAttacked)
             {
                 var cell = new CellPoint(rnd.Next(MagicNumbers.cellXCount), rnd.Next(MagicNumbers.cellZCount));
 

@@ -37,7 +37,7 @@ namespace GameVis.Duel
 			if (player == null)
 				return;
 
-			if (!player.isAttacked) {
+			if (!player.hasAttacked) {
 				PlayerView opponent = _gameVisualization.playerViewManager.GetPlayer (MagicNumbers.GetOpponentPlayerId (player.id));
 				_gameVisualization.mapView.SetAttackHighlightMode (opponent.id, MagicNumbers.PointToCellId(opponent.lastAttackPosition));
 			} else {
@@ -86,7 +86,7 @@ namespace GameVis.Duel
 			var targetCell = MagicNumbers.CellIdToPoint(cellView.cellId);
 
 			// attack
-			if (!player.isAttacked && cellView.playerId == MagicNumbers.GetOpponentPlayerId(player.id))
+			if (!player.hasAttacked && cellView.playerId == MagicNumbers.GetOpponentPlayerId(player.id))
 			{
 				var gameCommand = new AttackGameCommand
 				{
@@ -99,7 +99,7 @@ namespace GameVis.Duel
 			}
 
 			//move
-			if (!player.isMoved && cellView.playerId == player.id)
+			if (!player.hasMoved && cellView.playerId == player.id)
 			{
 				int playerCellId = MagicNumbers.PointToCellId(player.position);
 				int cellId = cellView.cellId;

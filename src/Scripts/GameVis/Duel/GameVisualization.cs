@@ -265,7 +265,7 @@ namespace GameVis.Duel
 
         private void ActivatePlayerControls()
         {
-            Debug.Log("ActivatePlayerControls " + appPlayerController.player.isAttacked);
+            Debug.Log("ActivatePlayerControls " + appPlayerController.player.hasAttacked);
             appPlayerController.gameObject.SetActive(true);
             state = VisState.PlayerTurn;
         }

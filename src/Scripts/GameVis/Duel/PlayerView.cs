@@ -16,8 +16,8 @@ namespace GameVis.Duel
         public string userName;
         public CellPoint position;
         public int health;
-        public bool isAttacked;
-        public bool isMoved;
+        public bool hasAttacked;
+        public bool hasMoved;
         public CellPoint lastAttackPosition;
 
         private GameVisualization _gameVisualization;

@@ -57,8 +57,8 @@ namespace GameVis.Duel
         {
             foreach (var item in items.Values)
             {
-                item.isAttacked = false;
-                item.isMoved = false;
+                item.hasAttacked = false;
+                item.hasMoved = false;
             }
         }
 

@@ -157,7 +157,7 @@ namespace Games.Duel.Sim
 			var player = currentPlayerTurn as Player;
 			if (command.type == (byte) GameCommandType.Move)
 			{
-				if (!player.isAttacked || player.isMoved)
+				if (!player.hasAttacked || player.hasMoved)
 				{
 					throw new Exception();
 				}
@@ -191,14 +191,14 @@ namespace Games.Duel.Sim
 				};
 				actionDataList.Add(actionData);
 
-				player.isMoved = true;
+				player.hasMoved = true;
 				player.timeoutSkippedTurns = 0;
 				eventMessenger.Raise(_eventBuilder.CreatePlayerTurnFinishedEvent());
 				NextStep();
 			}
 			else if (command.type == (byte) GameCommandType.Attack)
 			{
-				if (player.isAttacked)
+				if (player.hasAttacked)
 				{
 					throw new Exception();
 				}
@@ -237,7 +237,7 @@ namespace Games.Duel.Sim
 					actionDataList.Add(death);	
 				}
 
-				player.isAttacked = true;
+				player.hasAttacked = true;
 				player.timeoutSkippedTurns = 0;
 				eventMessenger.Raise(_eventBuilder.CreatePlayerTurnFinishedEvent());
 				NextStep();

@@ -10,8 +10,8 @@ namespace Games.Duel.Sim
 		public CellPoint position;
 		public int health;
 		public int timeoutSkippedTurns;
-		public bool isAttacked;
-		public bool isMoved;
+		public bool hasAttacked;
+		public bool hasMoved;
 
 		private GameSimulation _simulation;
 
@@ -24,8 +24,8 @@ namespace Games.Duel.Sim
 		private void OnRoundFinishedEvent(IEvent gameEvent)
 		{
 			endTurn = false;
-			isAttacked = false;
-			isMoved = false;
+			hasAttacked = false;
+			hasMoved = false;
 		}
 
 		public override bool CanTurn()
@@ -35,7 +35,7 @@ namespace Games.Duel.Sim
 				return false;
 			}
 
-			if (isMoved && isAttacked)
+			if (hasMoved && hasAttacked)
 			{
 				return false;
 			}

@@ -40,7 +40,7 @@ namespace GameVis.Duel.Actions
 			var playerId = _attackActionData.playerId;
 			var player = gameVisualization.playerViewManager.GetPlayer(playerId);
 
-			player.isAttacked = true;
+			player.hasAttacked = true;
 			player.lastAttackPosition = _attackActionData.fromCell.MakeClone();
 			player.avatarAnimator.SetTrigger("Attack");
 

@@ -31,7 +31,7 @@ namespace GameVis.Duel.Actions
 
 			_player = gameVisualization.playerViewManager.GetPlayer(actionData.playerId);
 
-			_player.isMoved = true;
+			_player.hasMoved = true;
 			_player.position = moveAction.position.MakeClone(); 
 			_player.avatarAnimator.SetFloat("Move", 1);
 
