@@ -39,15 +39,15 @@ namespace Games.Duel.Sim
 
 			battleResult = new GameResult();
 
-			var i = 1;
+			var playerId = MagicNumbers.leftPlayerId;
 			foreach (var playerDescription in battleDescription.players.Values)
 			{
-				if (i > 2)
+				if (playerId > MagicNumbers.rightPlayerId)
 				{
 					throw new Exception();
 				}
 
-				var player = new Player(i, this);
+				var player = new Player(playerId, this);
 				player.userId = playerDescription.userId;
 				player.userName = playerDescription.userName;
 				player.health = MagicNumbers.maxPlayerHealth;
@@ -56,11 +56,11 @@ namespace Games.Duel.Sim
 
 				if (playerDescription.type == PlayerType.AI)
 				{
-					var aiController = new AIPlayerController(i, this);
+					var aiController = new AIPlayerController(playerId, this);
 					_aiPlayerControllers.Add(aiController);
 				}
 
-				i++;
+				playerId++;
 			}
 		}
 
@@ -106,8 +106,7 @@ namespace Games.Duel.Sim
 			if (state == GameState.WaitCommands &&
 				rules.turnTimeLimit > 0)
 			{
-				var diff = now - _turnStartTime;
-				if (diff.TotalSeconds >= rules.turnTimeLimit)
+				if ((now - _turnStartTime).TotalSeconds >= rules.turnTimeLimit)
 				{
 					var playerWithTurn = (Player) currentPlayerTurn;
 					playerWithTurn.endTurn = true;
@@ -164,17 +163,17 @@ namespace Games.Duel.Sim
 
 				var gameCmd = command as MoveGameCommand;
 
-				var sourceCell = MagicNumbers.PointToCellId(player.position);
-				var targetCell = MagicNumbers.PointToCellId(gameCmd.position);
-				if (sourceCell < 0 || targetCell < 0)
+				var sourceCellId = MagicNumbers.PointToCellId(player.position);
+				var targetCellId = MagicNumbers.PointToCellId(gameCmd.position);
+				if (sourceCellId < 0 || targetCellId < 0)
 				{
 					throw new Exception();
 				}
 
 				var neighbours = true;
-				if (sourceCell != targetCell)
+				if (sourceCellId != targetCellId)
 				{
-					neighbours = MagicNumbers.cellNeighbours[sourceCell].Contains(targetCell);
+					neighbours = MagicNumbers.cellNeighbours[sourceCellId].Contains(targetCellId);
 				}
 
 				if (!neighbours)
@@ -205,8 +204,8 @@ namespace Games.Duel.Sim
 
 				var gameCmd = command as AttackGameCommand;
 
-				var targetCell = MagicNumbers.PointToCellId(gameCmd.targetCell);
-				if (targetCell < 0)
+				var targetCellId = MagicNumbers.PointToCellId(gameCmd.targetCell);
+				if (targetCellId < 0)
 				{
 					throw new Exception();
 				}
