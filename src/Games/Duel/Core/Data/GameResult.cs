@@ -16,12 +16,10 @@ namespace Games.Duel.Core.Data
 		
 		public override BattleResultBase MakeClone()
 		{
-			var result = new GameResult()
+			return new GameResult()
 			{
                 winnerPlayerId = this.winnerPlayerId
             };
-
-			return result;
 		}
 
 		public override string ToString()

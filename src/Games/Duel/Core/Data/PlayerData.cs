@@ -17,7 +17,7 @@ namespace Games.Duel.Core.Data
 
 		public override PlayerDataBase MakeClone()
 		{
-            var clone = new PlayerData()
+            return new PlayerData()
             {
                 id          = this.id,
                 userId      = this.userId,
@@ -25,8 +25,6 @@ namespace Games.Duel.Core.Data
                 position    = this.position,
                 health      = this.health,
             };
-
-			return clone;
 		}
     }
 }

@@ -68,13 +68,11 @@ namespace Games.Duel.Core.Data.Actions
 
 		public override GameActionData  MakeClone()
 		{
-			var obj = new UnitMove_GameActionData
+			return new UnitMove_GameActionData
 			{
                 playerId = playerId,
 				position = position.MakeClone()
             };
-
-			return obj;
 		}
     }
 }
