@@ -102,8 +102,7 @@ namespace GameVis.Duel
 			if (!player.hasMoved && cellView.playerId == player.id)
 			{
 				int playerCellId = MagicNumbers.PointToCellId(player.position);
-				int cellId = cellView.cellId;
-				if (playerCellId == cellId || MagicNumbers.cellNeighbours[playerCellId].Contains (cellView.cellId))
+				if (playerCellId == cellView.cellId || MagicNumbers.cellNeighbours[playerCellId].Contains (cellView.cellId))
 				{
 					var gameCommand = new MoveGameCommand
 					{

@@ -32,22 +32,21 @@ namespace GameVis.Duel.Actions
 				throw new InvalidOperationException();
 			}
 			_time = 0;
-			var ad = (UnitAttack_GameActionData)actionData;
-			Debug.Log("UnitAttackAction.Start " + ad.damage);
+			var attackActionData = (UnitAttack_GameActionData)actionData;
+			Debug.Log("UnitAttackAction.Start " + attackActionData.damage);
 
-			_attackActionData = ad;
+			_attackActionData = attackActionData;
 
-			var playerId = _attackActionData.playerId;
-			var player = gameVisualization.playerViewManager.GetPlayer(playerId);
+			var player = gameVisualization.playerViewManager.GetPlayer(_attackActionData.playerId);
 
 			player.hasAttacked = true;
 			player.lastAttackPosition = _attackActionData.fromCell.MakeClone();
 			player.avatarAnimator.SetTrigger("Attack");
 
-			from = gameVisualization.mapView.GetCellAt(player.id, ad.fromCell).transform.position + (Vector3.up * 2);
-			to = gameVisualization.mapView.GetCellAt(Games.Duel.Core.MagicNumbers.GetOpponentPlayerId(player.id), ad.targetCell).transform.position;
+			from = gameVisualization.mapView.GetCellAt(player.id, attackActionData.fromCell).transform.position + (Vector3.up * 2);
+			to = gameVisualization.mapView.GetCellAt(Games.Duel.Core.MagicNumbers.GetOpponentPlayerId(player.id), attackActionData.targetCell).transform.position;
 
-			_damage = ad.damage;
+			_damage = attackActionData.damage;
 
 			base.Start();
 		}
