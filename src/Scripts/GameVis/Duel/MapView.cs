@@ -56,9 +56,9 @@ namespace GameVis.Duel
 
         public void SetDefaultHighlightMode()
         {
-            foreach (var cellItem in playerCells.Values)
+            foreach (var cellViews in playerCells.Values)
             {
-                foreach (var cellView in cellItem)
+                foreach (var cellView in cellViews)
                 {
                     cellView.highlightMode = CellHighlightMode.Default;
                 }
@@ -116,14 +116,14 @@ namespace GameVis.Duel
         {
             if (isDisposed) return;
 
-            foreach (var cellItem in playerCells.Values)
+            foreach (var cellViews in playerCells.Values)
             {
-                foreach (var cellView in cellItem)
+                foreach (var cellView in cellViews)
                 {
                     cellView.Dispose();
                 }
 
-                cellItem.Clear();
+                cellViews.Clear();
             }
 
             playerCells.Clear();

@@ -31,11 +31,11 @@ namespace Assets.Scripts.GameVis.Duel.UI
 
         public void SetHealth(int health)
         {
-            var id = 0;
+            var index = 0;
             foreach (var heart in _hearts)
             {
-                heart.transform.Find("Full").gameObject.SetActive((id < health));
-                id++;
+                heart.transform.Find("Full").gameObject.SetActive((index < health));
+                index++;
             }
         }
 
