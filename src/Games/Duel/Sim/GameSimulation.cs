@@ -192,7 +192,7 @@ namespace Games.Duel.Sim
 
             if (command.type == GameCommandType.MOVE || command.type == GameCommandType.ATTACK)
             {
-                if ((this.currentPlayerTurn as Player).isAttacked)
+                if ((this.currentPlayerTurn as Player).hasAttacked)
                 {
                     NextStep();
                 }
@@ -230,7 +230,7 @@ namespace Games.Duel.Sim
 
         void ProcessAttackCommand(AttackGameCommand command)
         {
-            (this.currentPlayerTurn as Player).isAttacked = true;
+            (this.currentPlayerTurn as Player).hasAttacked = true;
             actionDataList.Clear();
 
             if (true == (this.playerManager.items[MagicNumbers.GetOpponentPlayerId(this.currentPlayerTurn.id)] as Player).position.Equals(command.targetCell))
