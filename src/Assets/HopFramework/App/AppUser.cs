@@ -73,7 +73,7 @@ namespace ClientFramework.App
 
 		public virtual UserAuthData GetAuthData()
 		{
-			return (UserAuthData)_authData.MakeClone();
+			return _authData.MakeClone();
 		}
 		
 		private void OnResourceChangedEvent(IEvent @event)

@@ -139,8 +139,7 @@ namespace ClientFramework.Battles
 					return;
 				}
 				
-				ProtoOperationResponse response = op.response;
-				if (response == null)
+				if (op.response == null)
 				{
 					if (callback != null)
 					{

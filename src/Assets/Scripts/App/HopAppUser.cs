@@ -97,8 +97,7 @@ namespace App
 
 		public void SetCurrentArmy(int armyId)
 		{
-			var army = armies.GetItem(armyId);
-			if (army == null)
+			if (armies.GetItem(armyId) == null)
 			{
 				currentArmyId = 0;
 				return;

@@ -85,9 +85,7 @@ namespace ClientFramework.Server
                 requestId = RandomUtils.SharedRandom.Next();
             }
 
-            ProtoOperationRequest protoOpRequest = operation.StartOperation(requestId);
-
-            SendProtoOperationRequest(protoOpRequest);
+            SendProtoOperationRequest(operation.StartOperation(requestId));
         }
 
         protected abstract void SendProtoOperationRequest(ProtoOperationRequest protoOpRequest);

@@ -9,8 +9,7 @@ namespace App.InitTasks
 		{
 			base.Start();
 
-			var dbMediator = HopApplication.instance.dbMediator;
-			dbMediator.Connect(HopApplication.instance.settings.ServerUrl, HopApplication.instance.settings.DBServerAppId,
+			HopApplication.instance.dbMediator.Connect(HopApplication.instance.settings.ServerUrl, HopApplication.instance.settings.DBServerAppId,
 				OnConnectionResult);
 		}
 

@@ -10,8 +10,7 @@ namespace App.InitTasks
 		{
 			base.Start();
 
-			var lobbyMediator = HopApplication.instance.lobbyMediator;
-			lobbyMediator.GetCurrentBattles(OnGetCurrentBattles);
+			HopApplication.instance.lobbyMediator.GetCurrentBattles(OnGetCurrentBattles);
 		}
 
 		private void OnGetCurrentBattles(bool success)

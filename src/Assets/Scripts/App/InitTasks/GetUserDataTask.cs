@@ -9,8 +9,7 @@ namespace App.InitTasks
 		{
 			base.Start();
 
-			var dbMediator = HopApplication.instance.dbMediator;
-			dbMediator.GetUserData(OnGetUserData);
+			HopApplication.instance.dbMediator.GetUserData(OnGetUserData);
 		}
 
 		private void OnGetUserData(bool success, AppUserData userData)

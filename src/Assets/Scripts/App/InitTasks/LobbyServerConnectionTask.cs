@@ -10,8 +10,7 @@ namespace App.InitTasks
 		{
 			base.Start();
 
-			var lobbyMediator = HopApplication.instance.lobbyMediator;
-			lobbyMediator.Connect(HopApplication.instance.settings.ServerUrl, HopApplication.instance.settings.LobbyServerAppId,
+			HopApplication.instance.lobbyMediator.Connect(HopApplication.instance.settings.ServerUrl, HopApplication.instance.settings.LobbyServerAppId,
 				OnConnectionResult);
 		}
 

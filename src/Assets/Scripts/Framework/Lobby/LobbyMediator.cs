@@ -290,12 +290,7 @@ namespace ClientFramework.Lobby
                 }
 
                 var response = op.response as CreatePveBattleOpResponse;
-                BattleLobbyData battleLobbyData = response.battleLobbyData;
-
-                var mergedLobbyInfo = lobbyInfoCollection.UpdateFullBattleLobbyData(
-                    battleLobbyData);
-
-                callback(mergedLobbyInfo);
+                callback(lobbyInfoCollection.UpdateFullBattleLobbyData(response.battleLobbyData));
             });
 
             _server.AddServerOperation(serverOp);

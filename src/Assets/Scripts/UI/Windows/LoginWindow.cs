@@ -46,9 +46,7 @@ namespace App.UI.Windows
 
 			_okButton.onClick.AddListener(OnOkButtonClick);
 
-			String lastUser = PlayerPrefs.GetString("LastUser") ?? String.Empty;
-
-			_userIdInput.text = lastUser;
+			_userIdInput.text = PlayerPrefs.GetString("LastUser") ?? String.Empty;
 			_passwordInput.text = String.Empty;
 
 			return true;
