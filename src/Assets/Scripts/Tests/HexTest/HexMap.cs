@@ -16,9 +16,9 @@ namespace HexTest
 
         private List<HexCell> _cells = new List<HexCell>();
 
-        public int cellXCount { get { return 8; } }
+        public int cellXCount { get { return Games.Heroes.Core.MagicNumbers.cellXCount; } }
 
-        public int cellZCount { get { return 7; } }
+        public int cellZCount { get { return Games.Heroes.Core.MagicNumbers.cellZCount; } }
 
         private static float maxCastDistance = 1000f;
 
@@ -43,7 +43,7 @@ namespace HexTest
                 {
                     GameObject cellGO = Instantiate(cellPrefab);
                     cellGO.name = "Cell " + x + " " + z;
-                    cellGO.transform.localScale = Vector3.one * 4f;
+                    cellGO.transform.localScale = Vector3.one * VisUtils.cellScale;
                     cellGO.transform.position = VisUtils.GetCellViewPosition(x, z);
                     cellGO.transform.SetParent(transform);
 
