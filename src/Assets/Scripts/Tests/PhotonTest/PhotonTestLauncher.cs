@@ -42,18 +42,18 @@ namespace Tests.PhotonTest
         {
             Debug.Log("SerializationTest");
 
-            var dc = new DerivedClass();
-            dc.str1 = "1";
-            dc.str2 = "2";
+            var derived = new DerivedClass();
+            derived.str1 = "1";
+            derived.str2 = "2";
 
-            var bc = (BaseClass) dc;
+            var asBase = (BaseClass) derived;
             var type = ProtoBuf.Meta.RuntimeTypeModel.Default[typeof(BaseClass)];
             type.AddSubType(10, typeof(DerivedClass));
 
-            byte[] data = ProtobufUtils.SerializeObject(bc);
-            var res = ProtobufUtils.DeserializeObject<BaseClass>(data);
+            byte[] data = ProtobufUtils.SerializeObject(asBase);
+            var result = ProtobufUtils.DeserializeObject<BaseClass>(data);
 
-            Debug.Log("result = " + res);
+            Debug.Log("result = " + result);
         }
 
         void Start()
@@ -112,10 +112,10 @@ namespace Tests.PhotonTest
             }
             else if (operationResponse.Parameters != null && operationResponse.Parameters.Count > 0)
             {
-                string res = string.Empty;
+                string parametersText = string.Empty;
                 foreach (var param in operationResponse.Parameters)
-                    res += param.Key + "=" + param.Value + ", ";
-                Debug.Log(res);
+                    parametersText += param.Key + "=" + param.Value + ", ";
+                Debug.Log(parametersText);
             }
             else
             {
